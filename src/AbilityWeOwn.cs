@@ -1,0 +1,852 @@
+using BepInEx;
+using BepInEx.Configuration;
+using Landfall.TABS;
+using Landfall.TABS.AI.Components;
+using Landfall.TABS.GameMode;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security;
+using System.Security.Permissions;
+using System.Security.Policy;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.SceneManagement;
+using Debug = UnityEngine.Debug;
+namespace TraversalJump
+{
+    //ability definition, tells us what an individual ability does,
+    //and we make multiple instances of it (but they are all still this same class)
+    public class abilitydef
+    {
+        public string name;
+        public int localid;
+        public iliketomoveitkind kind;
+        public float howmuchforward;
+        public float howmuchup;
+        public float howlongfreeze;
+        public float cooldown;
+        public float range;
+        public System.Type themovetypeeee; //the type of ability to use for the move game object
+    }
+
+    //base for the abilities, all abilities inherit from this so they are handled uniformly
+    //regardless of ability type/kind/whatver
+    public abstract class abilitybaseeee : Move
+    {
+        public abstract float cooldownnn { get; }
+
+        //area of effect range
+        public abstract float rangeee { get; }
+
+        //some abilitys fire when getting hit
+        public virtual bool triggeredbygettinghitt { get { return false; } }
+    }
+
+    //moves that dont move us perse but instead do something to something else
+    public class thegenerics : Move
+    {
+        //which of the launch/pull/freeze moves this is
+        public iliketomoveitkind kind;
+        //basically just here so the trigger doesnt spam 20 times in a row
+        private float nextfiretimee = 0f;
+        private DataHandler dadada;
+        private RigidbodyHolder holddarigs;
+        private void Awake()
+        {
+            dadada = transform.root.GetComponentInChildren<DataHandler>();
+            holddarigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
+        }
+        public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
+        {
+            if (dadada == null)
+            {
+                // Looked up again whenever it is null, so a handler missing at Awake is retried on
+                // each move.
+                dadada = transform.root.GetComponentInChildren<DataHandler>();
+            }
+            if (holddarigs == null)
+            {
+                holddarigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
+            }
+            if (dadada == null || dadada.torso == null)
+            {
+                return;
+            }
+            // Without a Rigidbody on the torso, no move happens at all.
+            Rigidbody torso = dadada.torso.GetComponent<Rigidbody>();
+            if (torso != null)
+            {
+                if (kind == iliketomoveitkind.launch)
+                {
+                    Rigidbody hip = dadada.hip != null ? dadada.hip.GetComponent<Rigidbody>() : null;
+                    StartCoroutine(dolaunch(torso, hip, torsoofenemy));
+                }
+                else if (kind == iliketomoveitkind.pull)
+                {
+                    dopull(torso, torsoofenemy);
+                }
+                else if (kind == iliketomoveitkind.freeze)
+                {
+                    StartCoroutine(dofreeze());
+                }
+            }
+        }
+        //this is what triggers the move via event listeners
+        public void TriggerFromEvent()
+        {
+            // Time.time is scaled game time, so the cooldown stretches in slow motion.
+            if (Time.time < nextfiretimee)
+            {
+                return;
+            }
+            Rigidbody mypoorvictim = null;
+            if (kind == iliketomoveitkind.launch || kind == iliketomoveitkind.pull)
+            {
+                mypoorvictim = nearestotorso(range);
+                //cooldown doesnt reset if victim not found (i actually like it)
+                if (mypoorvictim == null )
+                {
+                    return;
+                }
+            }
+            // The cooldown starts only once the move actually fires. Launch and pull with no
+            // victim in range return above without spending it. Freeze needs no victim and always
+            // spends it.
+            nextfiretimee = Time.time + cooldown;
+            DoMove(null, mypoorvictim, null);
+        }
+        private Rigidbody nearestotorso(float searchradius)
+        {
+            if (dadada == null || dadada.torso == null)
+            {
+                return null;
+            }
+            Vector3 mytorsosaid = dadada.torso.position;
+
+            //all colliders within this sphere get packaged into an array
+            Collider[] allvictims = Physics.OverlapSphere(mytorsosaid, searchradius);
+            Unit myunittt = transform.root.GetComponent<Unit>();
+            Rigidbody closestvictim = null;
+            float closestvictimdistance = float.MaxValue;
+
+            //for every collider found get its unit
+            for (int i = 0; i < allvictims.Length; i++)
+            {
+                Unit enemy = allvictims[i].GetComponentInParent<Unit>();
+                //enemy is not null
+                //enemy unit is not us
+                if (enemy == null || enemy == myunittt)
+                {
+                    continue;
+                }
+                DataHandler verysuspicious = enemy.GetComponentInChildren<DataHandler>();
+                if (verysuspicious != null && verysuspicious.torso != null)
+                {
+                    float whytho = Vector3.Distance(mytorsosaid, verysuspicious.torso.position);
+                    // A strict comparison keeps the first-found unit on a tie.
+                    if (whytho < closestvictimdistance)
+                    {
+                        closestvictimdistance = whytho;
+                        closestvictim = verysuspicious.torso.GetComponent<Rigidbody>();
+                    }
+                }
+            }
+            return closestvictim;
+        }
+        private IEnumerator dolaunch(Rigidbody torsorig, Rigidbody hiprig, Rigidbody torsoofenemy)
+        {
+            //we first get the direction to look in, and then make the torso and hip face it
+            Vector3 whereamigoing = (torsoofenemy != null ? torsoofenemy.position : torsorig.position + torsorig.transform.forward) - torsorig.position;
+            // Flattening y keeps the facing to yaw only, so the torso and hip never pitch toward
+            // an enemy above or below.
+            whereamigoing.y = 0f;
+            // LookRotation of a near-zero vector is undefined. When the enemy is straight above,
+            // below or on top of us, the facing is left unchanged.
+            if (whereamigoing.sqrMagnitude > 0.001f)
+            {
+                Quaternion techie = Quaternion.LookRotation(whereamigoing.normalized);
+                torsorig.transform.rotation = techie;
+                if (hiprig != null)
+                {
+                    hiprig.transform.rotation = techie;
+                }
+            }
+            //how fast do we wanna go and wee upwards
+            Vector3 wantvel = torsorig.transform.forward * howmuchforward + Vector3.up * howmuchup;
+            //while the stopwatch is less than howlongramp we ramp up
+            //sin is a math function which is gonna give us a smooth curve between 0 and 1
+            float rampclock = 0f;
+            while (rampclock < howlongramp)
+            {
+                if (torsorig == null)
+                {
+                    yield break;
+                }
+                // Sine eases from 0 to 1 over the ramp. With a ramp of 0.15 and a 0.02 step,
+                // velocity starts at 0 and is about 71% at 0.075 s. A ramp of 0 skips the loop
+                // entirely.
+                float v = Mathf.Sin(Mathf.Clamp01(rampclock / howlongramp) * Mathf.PI * 0.5f);
+                torsorig.velocity = wantvel * v;
+                if (hiprig != null)
+                {
+                    hiprig.velocity = wantvel * v;
+                }
+                //increment the stopwatch by the fixed delta time
+                rampclock += Time.fixedDeltaTime;
+                yield return new WaitForFixedUpdate();
+            }
+            //after the ramp set the full velocity
+            if (torsorig != null)
+            {
+                torsorig.velocity = wantvel;
+            }
+            if (hiprig != null)
+            {
+                hiprig.velocity = wantvel;
+            }
+            if (dadada != null)
+            {
+                // Max keeps a longer no-fall window already set elsewhere from being shortened.
+                dadada.cantFallForSeconds = Mathf.Max(dadada.cantFallForSeconds, 0.4f);
+            }
+        }
+        //just check if we have a vaild target and pull it yk
+        private void dopull(Rigidbody elrig, Rigidbody torsoofenemy)
+        {
+            if (torsoofenemy != null)
+            {
+                // Pull speed reuses howmuchforward. The pull lasts at most 0.5 s and stops once
+                // the target is within 1.5 units.
+                StartCoroutine(pulltowardsgood(torsoofenemy, elrig, howmuchforward, 0.5f, 1.5f));
+            }
+        }
+        private IEnumerator pulltowardsgood(Rigidbody target, Rigidbody anchor, float speed, float duration, float stopdist)
+        {
+            float howlongitisbe = 0f;
+            while (howlongitisbe < duration)
+            {
+                //null check
+                if (target == null || anchor == null)
+                {
+                    break;
+                }
+                //difference from the target to the anchor
+                Vector3 toanchor = anchor.position - target.position;
+                //close enough so stop
+                if (toanchor.magnitude <= stopdist)
+                {
+                    target.velocity = Vector3.zero;
+                    break;
+                }
+                Vector3 desiredvec = toanchor.normalized * speed;
+                if (howlongitisbe < howlongramp)
+                {
+                    float t = Mathf.Clamp01(howlongitisbe / howlongramp);
+                    //look at dolaunch for the actual info this is the same
+                    target.velocity = desiredvec * Mathf.Sin(t * Mathf.PI * 0.5f);
+                }
+                else
+                {
+                    target.velocity = desiredvec;
+                }
+                yield return new WaitForFixedUpdate();
+                // Time advances after the yield, so the first step runs at t = 0 and gives the
+                // target zero velocity.
+                howlongitisbe += Time.fixedDeltaTime;
+            }
+        }
+        private IEnumerator dofreeze()
+        {
+            List<Rigidbody> msgs = new List<Rigidbody>();
+
+            //first collect all of our own rigs
+            if (holddarigs != null && holddarigs.AllRigs != null)
+            {
+                msgs.AddRange(holddarigs.AllRigs);
+            }
+
+            //all weapon rigs (in hand)
+            WeaponHandler youknowtheonewaaay = transform.root.GetComponentInChildren<WeaponHandler>();
+            if (youknowtheonewaaay != null)
+            {
+                if (youknowtheonewaaay.rightWeapon != null && youknowtheonewaaay.rightWeapon.rigidbody != null)
+                {
+                    msgs.Add(youknowtheonewaaay.rightWeapon.rigidbody);
+                }
+                if (youknowtheonewaaay.leftWeapon != null && youknowtheonewaaay.leftWeapon.rigidbody != null)
+                {
+                    msgs.Add(youknowtheonewaaay.leftWeapon.rigidbody);
+                }
+            }
+
+            //worst case scenario the torso will be the fallback
+            if (msgs.Count == 0 && dadada != null && dadada.torso != null)
+            {
+                Rigidbody fallbackkk = dadada.torso.GetComponent<Rigidbody>();
+                if (fallbackkk != null)
+                {
+                    msgs.Add(fallbackkk);
+                }
+            }
+
+            //iteratae through rigs and if they exist and are not kinematic already freeze them
+            //only the ones we froze get unfrozen later
+            List<Rigidbody> actuallyfroze = new List<Rigidbody>();
+            for (int i = 0; i < msgs.Count; i++)
+            {
+                Rigidbody rb = msgs[i];
+                // Rigs that are already kinematic are left alone and never recorded. The unfreeze
+                // then only releases what this freeze changed. A rig listed twice is recorded
+                // once, because its second visit already sees it kinematic.
+                if (rb != null && !rb.isKinematic)
+                {
+                    rb.velocity = Vector3.zero;
+                    rb.angularVelocity = Vector3.zero;
+                    rb.isKinematic = true;
+                    actuallyfroze.Add(rb);
+                }
+            }
+            // Scaled time, so the freeze lasts longer in slow motion and never ends while the game
+            // is paused.
+            yield return new WaitForSeconds(howlongfreeze);
+
+            //unfreeze
+            for (int i = 0; i < actuallyfroze.Count; i++)
+            {
+                // Rigs destroyed during the freeze are skipped.
+                if (actuallyfroze[i] != null)
+                {
+                    actuallyfroze[i].isKinematic = false;
+                }
+            }
+        }
+        //inspector adjustable
+        public float howmuchforward = 25f;
+        public float howmuchup = 12f;
+        public float howlongfreeze = 2f;
+        public float range = 8f;                                    
+        public float cooldown = 3f;   
+        public float howlongramp = 0.15f;
+        public float ppgdampeningboxreal = 6f;
+    }
+
+    //this is the ablility projectile throw
+    public class projethrowa : abilitybaseeee
+    {
+        private DataHandler mydatahandlerrr;
+        //the projectile prefab is cached after the first lookup
+        private GameObject cachedprojecfabbb;
+        public override float cooldownnn { get { return 6f; } }
+        public override float rangeee { get { return 20f; } }
+        //does the projectile launh stuff
+        //weapondeenemy and dataofenemy can be null
+        public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
+        {
+            if (mydatahandlerrr == null)
+            {
+                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+            }
+            if (mydatahandlerrr == null || mydatahandlerrr.torso == null)
+            {
+                return;
+            }
+            //don't throw at dudes who aint got no torso
+            if (torsoofenemy == null)
+            {
+                return;
+            }
+            //doesnt throw projectiles at allies
+            if (dataofenemy != null && dataofenemy.team == mydatahandlerrr.team)
+            {
+                return;
+            }
+            // Only a successful lookup is cached. If no projectile matches, the database is
+            // searched again on every call.
+            if (cachedprojecfabbb == null)
+            {
+                cachedprojecfabbb = findtheprojeee(whatprojectileeee);
+            }
+            if (cachedprojecfabbb == null)
+            {
+                return;
+            }
+            Vector3 fromhere = mydatahandlerrr.torso.position + Vector3.up * howfarupppp;
+            Vector3 tothere= torsoofenemy.position - fromhere;
+            //no usable direction
+            if (tothere.sqrMagnitude < 0.0001f)
+            {
+                return;
+            }
+            tothere.Normalize();
+            //materialize the projectile
+            GameObject spawnedd = UnityEngine.Object.Instantiate(cachedprojecfabbb, fromhere, Quaternion.LookRotation(tothere));
+            TeamHolder teammmy = spawnedd.GetComponent<TeamHolder>();
+            if (teammmy == null)
+            {
+                teammmy = spawnedd.AddComponent<TeamHolder>();
+            }
+            //set the team, spawner and target of the projectile
+            teammmy.team = mydatahandlerrr.team;
+            teammmy.spawner = transform.root.gameObject;
+            teammmy.target = torsoofenemy;
+            MoveTransform flythinggggg = spawnedd.GetComponentInChildren<MoveTransform>();
+            if (flythinggggg != null)
+            {
+                flythinggggg.worldImpulse = tothere * howfastlaunchhh;
+            }
+        }
+
+        //looks up the projectile by name in the content database
+        private GameObject findtheprojeee(string namehassss)
+        {
+            foreach (GameObject single in DM.ContentDatabase.Instance().LandfallContentDatabase.GetProjectiles())
+            {
+                //null check
+                if (single == null)
+                {
+                    continue;
+                }
+                //use the display name of the entity if there is one, otherwise the object name
+                ProjectileEntity wearehere = single.GetComponent<ProjectileEntity>();
+                // The display name is used only when the entity is set, otherwise the object name.
+                string qprojectile = wearehere != null && wearehere.Entity != null ? wearehere.DisplayName : single.name;
+                // Case-insensitive substring match. The first projectile in database order whose
+                // name contains the text wins.
+                if (!string.IsNullOrEmpty(qprojectile) && qprojectile.ToLowerInvariant().Contains(namehassss.ToLowerInvariant()))
+                {
+                    return single;
+                }
+            }
+            return null;
+        }
+        private string whatprojectileeee = "fireball";
+        private float howfastlaunchhh = 25f;
+        private float howfarupppp = 1f;
+    }
+
+    //literally teleport doohickey
+    public class blinkbehindenemyy : abilitybaseeee
+    {
+        private DataHandler mydatahandlerrr;
+        private RigidbodyHolder myrigholderrr;
+        public override float cooldownnn {get { return 8f;}}
+        public override float rangeee { get { return 15f; } }
+        public override bool triggeredbygettinghitt { get { return true; } }
+        public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
+        {
+            if (mydatahandlerrr == null)
+            {
+                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+            }
+            if (myrigholderrr == null)
+            {
+                myrigholderrr = transform.root.GetComponentInChildren<RigidbodyHolder>();
+            }
+            if (mydatahandlerrr == null || mydatahandlerrr.torso == null)
+            {
+                return;
+            }
+            Rigidbody attacker = findattackertorsooo(weapondeenemy, torsoofenemy);
+            if (attacker == null)
+            {
+                return;
+            }
+
+            //ok gotta put us on the opposite side of the guy we are blinking behind
+            Vector3 frooom = attacker.position - mydatahandlerrr.torso.position;
+            frooom.y = 0f;
+            //if there is less than a really tiny difference we return
+            if (frooom.sqrMagnitude < 0.0001f)
+            {
+                return;
+            }
+            frooom.Normalize();
+            //a tad behind the enemy and a bit up
+            Vector3 toooo = attacker.position + frooom * howfarbehindenemyyy;
+            toooo.y += howfarupppp;
+            // The whole root is shifted by the torso-to-destination offset, so every part keeps
+            // its pose relative to the torso.
+            transform.root.position += toooo - mydatahandlerrr.torso.position;
+            // Pushes the moved transforms into the physics scene now, so overlap and collision
+            // queries before the next step see the new position.
+            Physics.SyncTransforms();
+            //zero the velocity because im teleporting anyways
+            if (myrigholderrr != null && myrigholderrr.AllRigs != null)
+            {
+                foreach (Rigidbody rig in myrigholderrr.AllRigs)
+                {
+                    if (rig != null && !rig.isKinematic)
+                    {
+                        rig.velocity = Vector3.zero;
+                        rig.angularVelocity = Vector3.zero;
+                    }
+                }
+            }
+
+            if (mydatahandlerrr != null )
+            {
+                mydatahandlerrr.cantFallForSeconds = Mathf.Max(mydatahandlerrr.cantFallForSeconds, 0.5f);
+            }
+        }
+        //prefer the main rig of the unit holding the weapon that hit us, otherwise the torso
+        private Rigidbody findattackertorsooo(Rigidbody weapondeenemy, Rigidbody torsoofenemy)
+        {
+            if (weapondeenemy != null)
+            {
+                // The hitting weapon's parent Unit leads to the attacker's main rig even when the
+                // weapon is held away from its body.
+                Unit vwwwrommmm = weapondeenemy.GetComponentInParent<Unit>();
+                if (vwwwrommmm != null && vwwwrommmm.data != null && vwwwrommmm.data.mainRig != null)
+                {
+                    return vwwwrommmm.data.mainRig;
+                }
+            }
+            return torsoofenemy;
+        }
+
+        private float howfarbehindenemyyy = 1.5f;
+        private float howfarupppp = 1f;
+    }
+
+    //makes the unit very thin
+    public class onewiththespaghetti : abilitybaseeee
+    {
+        public override float cooldownnn { get { return 0f; } }
+
+        public override float rangeee { get { return 0f; } }
+
+        private void Update()
+        {
+            //keep the original y scale but set x and z to the thin value
+            Vector3 jacobs = transform.root.localScale;
+            // Reapplied every frame, so any other change to the root's x or z scale is
+            // overwritten. Only y is kept.
+            transform.root.localScale = new Vector3(howthinnnn, jacobs.y, howthinnnn);
+        }
+
+        //func does nothing
+        public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
+        {
+        }
+
+        private float howthinnnn = 0.1f;
+    }
+
+    //as the name suggests this is the ability where the player and target swap places
+    public class letsaswapaplacess : abilitybaseeee
+    {
+        private DataHandler mydatahandlerrr;
+        public override float cooldownnn { get { return 8f; } }
+        public override float rangeee { get { return 40f; } }
+        public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
+        {
+            if (mydatahandlerrr == null)
+            {
+                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+            }
+            //null checK our mainRb
+            if (mydatahandlerrr == null || mydatahandlerrr.mainRig == null)
+            {
+                return;
+            }
+            if (torsoofenemy == null)
+            {
+                return;
+            }
+            Unit user = transform.root.GetComponentInChildren<Unit>();
+            //grab whatever unit is subject to switcheroo
+            Unit targett = torsoofenemy.transform.root.GetComponentInChildren<Unit>();
+            //bail if anythings null, the same unit or dead
+            if (user == null || targett == null || user == targett || user.data == null || targett.data == null || user.data.Dead || targett.data.Dead || user.data.mainRig == null || targett.data.mainRig == null)
+            {
+                return;
+            }
+            //difference between the two main rigs
+            Vector3 deltaaa = targett.data.mainRig.position - user.data.mainRig.position;
+            // Moving us by +delta and the target by -delta exchanges the two main rig positions
+            // exactly. The other rigs keep their offsets from their own main rig. With main rigs
+            // at (0,0,0) and (10,0,3), we end at (10,0,3) and they end at (0,0,0).
+            moveunitttt(user, deltaaa);
+            moveunitttt(targett, -deltaaa);
+            // Physics queries otherwise still see both units at their old positions until the next
+            // step.
+            Physics.SyncTransforms();
+        }
+
+        //moves every rig of a unit by the offset
+        private static void moveunitttt(Unit theunitttt, Vector3 deltaaa)
+        {
+            RigidbodyHolder holder = theunitttt.GetComponentInChildren<RigidbodyHolder>();
+            //literally if we dont have a list of all the rigs we dont act
+            if (holder == null || holder.AllRigs == null)
+            {
+                return;
+            }
+            foreach (Rigidbody rig in holder.AllRigs)
+            {
+                if (rig != null)
+                {
+                    rig.position += deltaaa;
+                }
+            }
+        }
+    }
+
+    //abilities only activate if they sit on a unit
+    public class onlyifequip : MonoBehaviour
+    {
+        private void Awake()
+        {
+            recheck();
+        }
+
+        private void OnEnable()
+        {
+            recheck();
+        }
+
+        private void recheck()
+        {
+            //checks if a unit exists in root of what the abilites are on
+            bool petsoldiertappedin = transform.root.GetComponent<Unit>() != null;
+            thegenerics move = GetComponent<thegenerics>();
+            ConditionalEvent wasridnow = GetComponent<ConditionalEvent>();
+            abilitybaseeee baseee = GetComponent<abilitybaseeee>();
+            //turn on or off based on unit existence
+            if (move != null)
+            {
+                move.enabled = petsoldiertappedin;
+            }
+            if (wasridnow != null)
+            {
+                wasridnow.enabled = petsoldiertappedin;
+            }
+            if (baseee != null)
+            {
+                baseee.enabled = petsoldiertappedin;
+            }
+        }
+    }
+
+    //stabbing arms that grab and hold targets
+    public class reepwingzstabalot : MonoBehaviour
+    {
+        public string swingsfxnaem;
+        public string hitsfxnaem;
+        public AnimationCurve reachcurvee;
+        public AnimationCurve backtoholdcurv;
+        public AnimationCurve backtoholdfolcurv;
+        public AnimationCurve curvofthrow;
+        public Renderer[] armrendrz;
+        private Transform tgttransfrm;
+        private List<AttackArm> allthestabarms = new List<AttackArm>();
+        private float followrigamt;
+        private Unit mydudee;
+
+        private float stabtimerr;
+        private float snapspedd;
+
+        private void Start()
+        {
+            // Every child needs a "Target" and a "RestPos" child. If one is missing, Find returns
+            // null and reading .gameObject throws.
+            for (int i = 0; i < base.transform.childCount; i++)
+            {
+                allthestabarms.Add(new AttackArm
+                {
+                    targetObj = transform.GetChild(i).Find("Target").gameObject,
+                    restPosObj = transform.GetChild(i).Find("RestPos").gameObject,
+                    lerpSpeed = UnityEngine.Random.Range(0.5f, 1.5f),
+                    smoothTargetPos = transform.position,
+                    targetPos = transform.position
+                });
+            }
+            mydudee = transform.root.GetComponent<Unit>();
+            if (armrendrz != null && mydudee != null)
+            {
+                mydudee.AddRenderersToShowHide(armrendrz);
+            }
+            tgttransfrm = mydudee.data.mainRig.transform;
+            //so it doesnt move with the creature later
+            transform.SetParent(null);
+        }
+
+        private void Update()
+        {
+            // Being unparented, this object is not destroyed along with the unit, so it removes
+            // itself once the followed rig is gone or the unit is dead.
+            if (tgttransfrm == null || mydudee.data.Dead)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            //position locks onto the target while rotation follows smoothly
+            transform.SetPositionAndRotation(tgttransfrm.position, Quaternion.Lerp(transform.rotation, tgttransfrm.rotation, Time.deltaTime * 2.5f));
+            stabtimerr += Time.deltaTime;
+            for (int i = 0; i < allthestabarms.Count; i++)
+            {
+                AttackArm onestabarm = allthestabarms[i];
+                onestabarm.counter += Time.deltaTime;
+                // Computed from last frame's values before either branch overwrites them.
+                Vector3 vector = Vector3.Lerp(onestabarm.smoothTargetPos, onestabarm.targetPos, Time.deltaTime * 10f);
+                if (onestabarm.armState == AttackArm.ArmState.resting)
+                {
+                    onestabarm.targetPos = Vector3.Lerp(onestabarm.targetPos, onestabarm.restPosObj.transform.position + this.wigglewobbl(onestabarm.lerpSpeed) * 2f, Time.deltaTime * 3f * onestabarm.lerpSpeed);
+                    onestabarm.smoothTargetPos = vector;
+                    snapspedd = 0f;
+                }
+                else
+                {
+                    snapspedd += Time.deltaTime;
+                    // snapspedd grows by the frame time, so the Lerp factor reaches 1 after about
+                    // one second. From then on the smoothed position equals the target position.
+                    onestabarm.smoothTargetPos = Vector3.Lerp(vector, onestabarm.targetPos, snapspedd);
+                }
+                //follow the held unit if there is one
+                if (onestabarm.heldUnit != null)
+                {
+                    // followrigamt 0 keeps the arm on its smoothed target and 1 snaps it onto the
+                    // held unit's rig. It is driven by backtoholdfolcurv during the return.
+                    onestabarm.targetObj.transform.position = Vector3.Lerp(onestabarm.smoothTargetPos, onestabarm.heldUnit.data.mainRig.position, followrigamt);
+                }
+                else
+                {
+                    onestabarm.targetObj.transform.position = onestabarm.smoothTargetPos;
+                }
+            }
+            if (allthestabarms.Count > 0)
+            {
+                //stab one arm randomly
+                triestabbin(allthestabarms[UnityEngine.Random.Range(0, allthestabarms.Count)]);
+            }
+        }
+
+        private void FixedUpdate()
+        {
+            stabtimerr += Time.deltaTime;
+            for (int i = 0; i < allthestabarms.Count; i++)
+            {
+                holdnkillem(allthestabarms[i]);
+            }
+        }
+
+        //kills the held unit and keeps it at the arm
+        private void holdnkillem(AttackArm onestabarm)
+        {
+            if (onestabarm.heldUnit == null || onestabarm.heldUnit.data.mainRig == null)
+            {
+                return;
+            }
+            
+            if (!onestabarm.heldUnit.dead)
+            {
+                // Deals 1000 damage every physics step for as long as the held unit is not dead.
+                onestabarm.heldUnit.data.healthHandler.TakeDamage(1000f, Vector3.up);
+            }
+
+            // counter is reset to 0 at the grab, so pulling starts about 0.1 s after it.
+            if (onestabarm.counter <= 0.1f)
+            {
+                return;
+            }
+            //pull the held unit towards the arm
+            onestabarm.heldUnit.data.mainRig.AddForce((onestabarm.smoothTargetPos - onestabarm.heldUnit.data.mainRig.position) * 500f, ForceMode.Acceleration);
+            // The main rig keeps 70% of its velocity each physics step. After 10 steps that is
+            // about 3%, so the held unit settles instead of orbiting.
+            onestabarm.heldUnit.data.mainRig.velocity *= 0.7f;
+            //damp all the rigs
+            for (int j = 0; j < onestabarm.heldUnit.data.allRigs.AllRigs.Length; j++)
+            {
+                if (onestabarm.heldUnit.data.allRigs.AllRigs[j] != null)
+                {
+                    onestabarm.heldUnit.data.allRigs.AllRigs[j].velocity *= 0.8f;
+                }
+            }
+            onestabarm.heldUnit.data.sinceGrounded = 0f;
+        }
+
+        private void triestabbin(AttackArm onestabarm)
+        {
+            // An arm stabs only when all of these hold: 0.7 s have passed since any stab, 10 s
+            // have passed on this arm's own counter, it is not already stabbing, there is a
+            // target, and that target is within 5 units.
+            if (stabtimerr < 0.7f || onestabarm.counter < 10f || onestabarm.armState == AttackArm.ArmState.stabbing || !(bool)mydudee.data.targetData || mydudee.data.distanceToTarget > 5f)
+            {
+                return;
+            }
+            //one stab per method call
+            stabtimerr = 0f;
+            onestabarm.counter = 0f;
+            //stab stab
+            base.StartCoroutine(stabbaroo(onestabarm, mydudee.data.targetData.unit));
+        }
+
+        private System.Collections.IEnumerator stabbaroo(AttackArm onestabarm, Unit thepoorguy)
+        {
+            onestabarm.armState = AttackArm.ArmState.stabbing;
+            //basically just a stopwatch
+            float elapsdd = 0f;
+            float lenthh = AnimationCurveFunctions.GetAnimLength(reachcurvee);
+            if (swingsfxnaem != "")
+            {
+                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(swingsfxnaem, 1f, base.transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
+            }
+
+            //reach out to the target along the curve, abort if it no longer exists
+            while (elapsdd < lenthh && thepoorguy && thepoorguy.data.mainRig)
+            {
+                // A curve value of 0 puts the arm at its rest position and 1 puts it on the
+                // target's main rig. At 0.5 it sits halfway between them.
+                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * reachcurvee.Evaluate(elapsdd);
+                elapsdd += Time.deltaTime;
+                yield return null;
+            }
+
+            //stopwatch logic setting up
+            elapsdd = 0f;
+            lenthh = AnimationCurveFunctions.GetAnimLength(backtoholdcurv);
+            // The held unit is set even if the reach loop stopped early because the target
+            // vanished. holdnkillem ignores a null or destroyed unit.
+            onestabarm.heldUnit = thepoorguy;
+            onestabarm.counter = 0f;
+
+            if (thepoorguy && hitsfxnaem != "")
+            {
+                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(hitsfxnaem, 1f, base.transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
+            }
+
+            //same gig except going back to hold
+            while (elapsdd < lenthh && thepoorguy && thepoorguy.data.mainRig)
+            {
+                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * backtoholdcurv.Evaluate(elapsdd);
+                elapsdd += Time.deltaTime;
+                // Evaluated after the time step, so the follow amount runs one frame ahead of the
+                // reach curve.
+                followrigamt = backtoholdfolcurv.Evaluate(elapsdd);
+                yield return null;
+            }
+
+            // heldUnit is not cleared here, so after returning to rest the arm keeps holding,
+            // damaging and pulling the same unit.
+            onestabarm.armState = AttackArm.ArmState.resting;
+        }
+
+        //perlin noise wobble around the rest position
+        private Vector3 wigglewobbl(float wobblspeed)
+        {
+            wobblspeed *= 0.2f;
+            Vector3 vector = new Vector3(0f, 0f, 0f);
+            vector.x += Mathf.PerlinNoise(Time.time * wobblspeed, 0f);
+            vector.y += Mathf.PerlinNoise(Time.time * wobblspeed, Time.time * wobblspeed);
+            vector.z += Mathf.PerlinNoise(0f, Time.time * wobblspeed);
+            // Perlin noise returns roughly 0 to 1, so subtracting 0.5 centres each axis near zero.
+            // With the caller's doubling, the wobble is about ±1 unit around the rest position.
+            vector.x -= 0.5f;
+            vector.y -= 0.5f;
+            vector.z -= 0.5f;
+            return vector;
+        }
+    }
+}
