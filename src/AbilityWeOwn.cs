@@ -42,6 +42,17 @@ namespace TraversalJump
 
         //some abilitys fire when getting hit
         public virtual bool triggeredbygettinghitt { get { return false; } }
+
+        //this is what triggers the move via event listeners, at the unit's current target
+        public void TriggerFromEvent()
+        {
+            DataHandler dadada = transform.root.GetComponentInChildren<DataHandler>();
+            if (dadada == null || dadada.targetData == null)
+            {
+                return;
+            }
+            DoMove(null, dadada.targetData.torso.GetComponent<Rigidbody>(), dadada.targetData);
+        }
     }
 
     //moves that dont move us perse but instead do something to something else
@@ -725,7 +736,6 @@ namespace TraversalJump
 
         private void FixedUpdate()
         {
-            stabtimerr += Time.deltaTime;
             for (int i = 0; i < allthestabarms.Count; i++)
             {
                 holdnkillem(allthestabarms[i]);

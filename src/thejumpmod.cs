@@ -213,6 +213,7 @@ value = "Mobility Abilities"
 			val4.turnOffEvent = new UnityEvent();
 			val4.continuousEvent = new UnityEvent();
 			val4.conditions = list.ToArray();
+			val4.turnOnEvent.AddListener(val2.TriggerFromEvent);
 			val3.events = new ConditionalEventInstance[1] { val4 };
 		}
 		static void doprivstuff(object obj, string fieldname, object value) {
