@@ -12,7 +12,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
+    public enum HideFlags { None = 0, DontSave = 52 }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public class Object
@@ -227,11 +227,8 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; internal set; } = 0.02f;
     }
 
-    public static class Debug
-    {
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-    }
+    //src/ names it in an alias and calls nothing on it
+    public static class Debug { }
 
     public static class Random
     {
