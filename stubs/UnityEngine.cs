@@ -223,8 +223,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; } = 0.02f;
-        public static float fixedDeltaTime { get; internal set; } = 0.02f;
+        //every frame is one fixed step long
+        public static float deltaTime { get { return fixedDeltaTime; } }
+        public static float fixedDeltaTime { get { return 0.02f; } }
     }
 
     //src/ names it in an alias and calls nothing on it
@@ -375,10 +376,9 @@ namespace UnityEngine
         {
             frames++;
             Time.time = frames * Time.fixedDeltaTime;
-            Time.deltaTime = Time.fixedDeltaTime;
             foreach (MonoBehaviour b in live())
             {
-                if (!b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed)
+                if (!b.started && runs(b))
                 {
                     b.started = true;
                     call(b, "Start");
@@ -398,12 +398,13 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in live())
             {
-                if (b.started && b.enabled && b.gameObject.activeInHierarchy && !b.destroyed)
+                if (b.started && runs(b))
                 {
                     call(b, what);
                 }
             }
         }
+        static bool runs(MonoBehaviour b) { return b.enabled && b.gameObject.activeInHierarchy && !b.destroyed; }
         static void resume(Func<Coroutine, bool> ready)
         {
             foreach (Coroutine c in running.ToArray())
