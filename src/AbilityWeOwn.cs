@@ -153,7 +153,8 @@ namespace TraversalJump
                     continue;
                 }
                 DataHandler verysuspicious = enemy.GetComponentInChildren<DataHandler>();
-                if (verysuspicious != null && verysuspicious.torso != null)
+                //allies are no victims
+                if (verysuspicious != null && verysuspicious.torso != null && verysuspicious.team != dadada.team)
                 {
                     float whytho = Vector3.Distance(mytorsosaid, verysuspicious.torso.position);
                     // A strict comparison keeps the first-found unit on a tie.
@@ -657,7 +658,7 @@ namespace TraversalJump
         private Unit mydudee;
 
         private float stabtimerr;
-        private float snapspedd;
+        private float[] snapspedd;
 
         private void Start()
         {
@@ -674,10 +675,17 @@ namespace TraversalJump
                     targetPos = transform.position
                 });
             }
+            //each arm snaps at its own speed
+            snapspedd = new float[allthestabarms.Count];
             mydudee = transform.root.GetComponent<Unit>();
             if (armrendrz != null && mydudee != null)
             {
                 mydudee.AddRenderersToShowHide(armrendrz);
+            }
+            //no unit, nothing to follow
+            if (mydudee == null)
+            {
+                return;
             }
             tgttransfrm = mydudee.data.mainRig.transform;
             //so it doesnt move with the creature later
@@ -706,14 +714,14 @@ namespace TraversalJump
                 {
                     onestabarm.targetPos = Vector3.Lerp(onestabarm.targetPos, onestabarm.restPosObj.transform.position + this.wigglewobbl(onestabarm.lerpSpeed) * 2f, Time.deltaTime * 3f * onestabarm.lerpSpeed);
                     onestabarm.smoothTargetPos = vector;
-                    snapspedd = 0f;
+                    snapspedd[i] = 0f;
                 }
                 else
                 {
-                    snapspedd += Time.deltaTime;
+                    snapspedd[i] += Time.deltaTime;
                     // snapspedd grows by the frame time, so the Lerp factor reaches 1 after about
                     // one second. From then on the smoothed position equals the target position.
-                    onestabarm.smoothTargetPos = Vector3.Lerp(vector, onestabarm.targetPos, snapspedd);
+                    onestabarm.smoothTargetPos = Vector3.Lerp(vector, onestabarm.targetPos, snapspedd[i]);
                 }
                 //follow the held unit if there is one
                 if (onestabarm.heldUnit != null)

@@ -121,11 +121,13 @@ namespace TraversalJump
         }
 
         [Fact]
-        public void pull_draws_the_nearest_unit_in_and_stops_close_by()
+        public void pull_draws_the_nearest_enemy_in_and_stops_close_by()
         {
             battle("Grapple Pull", new Vector3(4f, 0f, 0f));
+            Unit ally = host.spawn(Team.Red, new Vector3(2f, 0f, 0f));
             host.run(4.3f);
             near(new Vector3(-40f, 0f, 0f), torso(host.units[1]).velocity);
+            Assert.Equal(Vector3.zero, torso(ally).velocity);
 
             battle("Grapple Pull", new Vector3(1f, 0f, 0f));
             torso(host.units[1]).velocity = new Vector3(3f, 0f, 0f);
