@@ -376,7 +376,7 @@ namespace UnityEngine
         {
             frames++;
             Time.time = frames * Time.fixedDeltaTime;
-            foreach (MonoBehaviour b in live())
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (!b.started && runs(b))
                 {
@@ -390,13 +390,9 @@ namespace UnityEngine
             resume(c => !(c.routine.Current is WaitForFixedUpdate) && Time.time >= c.until - 1e-4f);
         }
 
-        static IEnumerable<MonoBehaviour> live()
-        {
-            return all.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<MonoBehaviour>().ToArray());
-        }
         static void message(string what)
         {
-            foreach (MonoBehaviour b in live())
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (b.started && runs(b))
                 {
