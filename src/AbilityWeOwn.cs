@@ -1,19 +1,7 @@
-using BepInEx;
-using BepInEx.Configuration;
 using Landfall.TABS;
-using Landfall.TABS.AI.Components;
-using Landfall.TABS.GameMode;
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
-using System.Security;
-using System.Security.Permissions;
-using System.Security.Policy;
 using UnityEngine;
-using UnityEngine.Rendering;
-using UnityEngine.SceneManagement;
-using Debug = UnityEngine.Debug;
 namespace TraversalJump
 {
     //ability definition, tells us what an individual ability does,

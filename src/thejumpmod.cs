@@ -9,7 +9,6 @@ using Landfall.TABS.UnitEditor;
 using Landfall.TABS.Workshop;
 using UnityEngine;
 using UnityEngine.Events;
-using System.Linq;
 namespace TraversalJump
 {
 	public enum iliketomoveitkind { 

@@ -40,9 +40,3 @@ namespace BepInEx.Logging
         public void LogWarning(object data) { Console.WriteLine("[Warning:" + SourceName + "] " + data); }
     }
 }
-
-//src/ names this namespace and takes nothing from it
-namespace BepInEx.Configuration
-{
-    public class ConfigFile { }
-}

@@ -78,16 +78,6 @@ namespace Landfall.TABS.Workshop
     public enum WorkshopContentType { Ability, Projectile }
 }
 
-//src/ names these namespaces and takes nothing from them
-namespace Landfall.TABS.AI.Components
-{
-    public class TargetingComponent { }
-}
-namespace Landfall.TABS.GameMode
-{
-    public class GameModeBase { }
-}
-
 public enum Team { Red, Blue }
 
 public static class ServiceLocator

@@ -228,9 +228,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
     }
 
-    //src/ names it in an alias and calls nothing on it
-    public static class Debug { }
-
     public static class Random
     {
         static System.Random numbers = new System.Random(1);
@@ -624,14 +621,4 @@ namespace UnityEngine.Events
             }
         }
     }
-}
-
-//src/ names these namespaces and takes nothing from them
-namespace UnityEngine.Rendering
-{
-    public enum ShadowCastingMode { }
-}
-namespace UnityEngine.SceneManagement
-{
-    public class SceneManager { }
 }
