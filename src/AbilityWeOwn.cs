@@ -10,7 +10,7 @@ namespace TraversalJump
     {
         public string name;
         public int localid;
-        public iliketomoveitkind kind;
+        public movekind kind;
         public float howmuchforward;
         public float howmuchup;
         public float howlongfreeze;
@@ -21,7 +21,7 @@ namespace TraversalJump
 
     //base for the abilities, all abilities inherit from this so they are handled uniformly
     //regardless of ability type/kind/whatver
-    public abstract class abilitybaseeee : Move
+    public abstract class abilitybase : Move
     {
         public abstract float cooldownnn { get; }
 
@@ -47,7 +47,7 @@ namespace TraversalJump
     public class thegenerics : Move
     {
         //which of the launch/pull/freeze moves this is
-        public iliketomoveitkind kind;
+        public movekind kind;
         //basically just here so the trigger doesnt spam 20 times in a row
         private float nextfiretimee = 0f;
         private DataHandler dadada;
@@ -77,16 +77,16 @@ namespace TraversalJump
             Rigidbody torso = dadada.torso.GetComponent<Rigidbody>();
             if (torso != null)
             {
-                if (kind == iliketomoveitkind.launch)
+                if (kind == movekind.launch)
                 {
                     Rigidbody hip = dadada.hip != null ? dadada.hip.GetComponent<Rigidbody>() : null;
                     StartCoroutine(dolaunch(torso, hip, torsoofenemy));
                 }
-                else if (kind == iliketomoveitkind.pull)
+                else if (kind == movekind.pull)
                 {
                     dopull(torso, torsoofenemy);
                 }
-                else if (kind == iliketomoveitkind.freeze)
+                else if (kind == movekind.freeze)
                 {
                     StartCoroutine(dofreeze());
                 }
@@ -101,7 +101,7 @@ namespace TraversalJump
                 return;
             }
             Rigidbody mypoorvictim = null;
-            if (kind == iliketomoveitkind.launch || kind == iliketomoveitkind.pull)
+            if (kind == movekind.launch || kind == movekind.pull)
             {
                 mypoorvictim = nearestotorso(range);
                 //cooldown doesnt reset if victim not found (i actually like it)
@@ -333,7 +333,7 @@ namespace TraversalJump
     }
 
     //this is the ablility projectile throw
-    public class projethrowa : abilitybaseeee
+    public class projectilethrow : abilitybase
     {
         private DataHandler mydatahandlerrr;
         //the projectile prefab is cached after the first lookup
@@ -427,7 +427,7 @@ namespace TraversalJump
     }
 
     //literally teleport doohickey
-    public class blinkbehindenemyy : abilitybaseeee
+    public class blinkbehindenemy : abilitybase
     {
         private DataHandler mydatahandlerrr;
         private RigidbodyHolder myrigholderrr;
@@ -511,7 +511,7 @@ namespace TraversalJump
     }
 
     //makes the unit very thin
-    public class onewiththespaghetti : abilitybaseeee
+    public class onewiththespaghetti : abilitybase
     {
         public override float cooldownnn { get { return 0f; } }
 
@@ -535,7 +535,7 @@ namespace TraversalJump
     }
 
     //as the name suggests this is the ability where the player and target swap places
-    public class letsaswapaplacess : abilitybaseeee
+    public class swapplaces : abilitybase
     {
         private DataHandler mydatahandlerrr;
         public override float cooldownnn { get { return 8f; } }
@@ -613,7 +613,7 @@ namespace TraversalJump
             bool petsoldiertappedin = transform.root.GetComponent<Unit>() != null;
             thegenerics move = GetComponent<thegenerics>();
             ConditionalEvent wasridnow = GetComponent<ConditionalEvent>();
-            abilitybaseeee baseee = GetComponent<abilitybaseeee>();
+            abilitybase baseee = GetComponent<abilitybase>();
             //turn on or off based on unit existence
             if (move != null)
             {
@@ -631,7 +631,7 @@ namespace TraversalJump
     }
 
     //stabbing arms that grab and hold targets
-    public class reepwingzstabalot : MonoBehaviour
+    public class reaperwingsstaball : MonoBehaviour
     {
         public string swingsfxnaem;
         public string hitsfxnaem;

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.Events;
 namespace TraversalJump
 {
-	public enum iliketomoveitkind { 
+	public enum movekind { 
 		launch,
 		pull,
 		freeze
@@ -156,7 +156,7 @@ value = "Mobility Abilities"
 			componentInChildren.Entity.GUID = new Landfall.TABS.DatabaseID(738201400, 738201466);
 			ReaperWings[] componentsInChildren = val3.GetComponentsInChildren<ReaperWings>(true);
 			foreach (ReaperWings val4 in componentsInChildren) {
-				reepwingzstabalot stabAllPatch = val4.gameObject.AddComponent<reepwingzstabalot>();
+				reaperwingsstaball stabAllPatch = val4.gameObject.AddComponent<reaperwingsstaball>();
 				stabAllPatch.swingsfxnaem = val4.swingRef;
 				stabAllPatch.hitsfxnaem = val4.hitRef;
 				stabAllPatch.reachcurvee = val4.reachCurve;
@@ -165,7 +165,7 @@ value = "Mobility Abilities"
 				stabAllPatch.curvofthrow = val4.throwCurve;
 				stabAllPatch.armrendrz = getprivatefield<Renderer[]>(val4, "armRenderers");
 				// The curves, sound refs and arm renderers must be copied before this call,
-				// because the ReaperWings component is removed at once and only reepwingzstabalot
+				// because the ReaperWings component is removed at once and only reaperwingsstaball
 				// is left on the copy.
 				UnityEngine.Object.DestroyImmediate(val4);
 			}
@@ -176,9 +176,9 @@ value = "Mobility Abilities"
 			Logger.LogInfo((object)"Reaper Wings (Stab All) is now an ability cuz of jordan's abilities mod, it stabs everyone now");
 		}
 		void attachthecustomabilityyy(GameObject val, abilitydef def) {
-			// themovetypeeee must derive from abilitybaseeee and be a Component, or this cast or
+			// themovetypeeee must derive from abilitybase and be a Component, or this cast or
 			// AddComponent fails.
-			abilitybaseeee val2 = (abilitybaseeee)(object)val.AddComponent(def.themovetypeeee);
+			abilitybase val2 = (abilitybase)(object)val.AddComponent(def.themovetypeeee);
 			val2.enabled = false;
 			// With both cooldown and range at zero or below, no ConditionalEvent is added, so
 			// nothing here ever triggers the move.
@@ -244,7 +244,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Long Jump",
 			localid = 738201455,
-			kind = iliketomoveitkind.launch,
+			kind = movekind.launch,
 			howmuchforward = 60f,
 			howmuchup = 30f,
 			cooldown = 3f,
@@ -253,7 +253,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Small Dash",
 			localid = 738201456,
-			kind = iliketomoveitkind.launch,
+			kind = movekind.launch,
 			howmuchforward = 40f,
 			howmuchup = 5f,
 			cooldown = 2f,
@@ -262,7 +262,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Backstep",
 			localid = 738201457,
-			kind = iliketomoveitkind.launch,
+			kind = movekind.launch,
 			howmuchforward = -40f,
 			howmuchup = 8f,
 			cooldown = 3f,
@@ -271,7 +271,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Updraft",
 			localid = 738201458,
-			kind = iliketomoveitkind.launch,
+			kind = movekind.launch,
 			howmuchforward = 0f,
 			howmuchup = 45f,
 			cooldown = 4f,
@@ -280,7 +280,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Grapple Pull",
 			localid = 738201459,
-			kind = iliketomoveitkind.pull,
+			kind = movekind.pull,
 			howmuchforward = 40f,
 			cooldown = 4f,
 			range = 8f
@@ -288,7 +288,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Shove!!!!",
 			localid = 738201460,
-			kind = iliketomoveitkind.pull,
+			kind = movekind.pull,
 			howmuchforward = -40f,
 			cooldown = 3f,
 			range = 3f
@@ -296,7 +296,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Anchor",
 			localid = 738201461,
-			kind = iliketomoveitkind.freeze,
+			kind = movekind.freeze,
 			howlongfreeze = 2f,
 			cooldown = 6f,
 			range = 3f
@@ -304,12 +304,12 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Fireball Summon",
 			localid = 738201462,
-			themovetypeeee = typeof(projethrowa)
+			themovetypeeee = typeof(projectilethrow)
 		},
 		new abilitydef{
 			name = "Teleport Dodge",
 			localid = 738201463,
-			themovetypeeee = typeof(blinkbehindenemyy)
+			themovetypeeee = typeof(blinkbehindenemy)
 		},
 		new abilitydef{
 			name = "Become Spaghetti",
@@ -319,7 +319,7 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Swap Places",
 			localid = 738201465,
-			themovetypeeee = typeof(letsaswapaplacess)
+			themovetypeeee = typeof(swapplaces)
 		}};
 		List<GameObject> sleepyabilitiesss = new List<GameObject>();
 	}

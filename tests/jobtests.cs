@@ -165,7 +165,7 @@ namespace TraversalJump
 
             red = battle("Fireball Summon");
             Unit ally = host.spawn(Team.Red, new Vector3(6f, 0f, 0f));
-            red.GetComponentInChildren<projethrowa>().DoMove(null, torso(ally), ally.data);
+            red.GetComponentInChildren<projectilethrow>().DoMove(null, torso(ally), ally.data);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<TeamHolder>());
         }
 
@@ -200,7 +200,7 @@ namespace TraversalJump
 
             red = battle("Swap Places", new Vector3(10f, 0f, 3f));
             host.units[1].data.healthHandler.TakeDamage(100f, Vector3.up);
-            red.GetComponentInChildren<letsaswapaplacess>().DoMove(null, torso(host.units[1]), host.units[1].data);
+            red.GetComponentInChildren<swapplaces>().DoMove(null, torso(host.units[1]), host.units[1].data);
             near(Vector3.zero, red.data.mainRig.position);
         }
 
@@ -219,7 +219,7 @@ namespace TraversalJump
             Assert.False(host.units[3].data.Dead);
             host.units[0].transform.position = new Vector3(0f, 0f, 2f);
             host.frames(1);
-            near(new Vector3(0f, 0f, 2f), UnityEngine.Object.FindObjectsOfType<reepwingzstabalot>().Single().transform.position);
+            near(new Vector3(0f, 0f, 2f), UnityEngine.Object.FindObjectsOfType<reaperwingsstaball>().Single().transform.position);
         }
     }
 }
