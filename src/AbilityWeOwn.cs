@@ -16,20 +16,20 @@ namespace TraversalJump
         public float howlongfreeze;
         public float cooldown;
         public float range;
-        public System.Type themovetypeeee; //the type of ability to use for the move game object
+        public System.Type movetype; //the type of ability to use for the move game object
     }
 
     //base for the abilities, all abilities inherit from this so they are handled uniformly
     //regardless of ability type/kind/whatver
     public abstract class abilitybase : Move
     {
-        public abstract float cooldownnn { get; }
+        public abstract float cooldown { get; }
 
         //area of effect range
-        public abstract float rangeee { get; }
+        public abstract float range { get; }
 
         //some abilitys fire when getting hit
-        public virtual bool triggeredbygettinghitt { get { return false; } }
+        public virtual bool triggeredbygettinghit { get { return false; } }
 
         //this is what triggers the move via event listeners, at the unit's current target
         public void TriggerFromEvent()
@@ -338,8 +338,8 @@ namespace TraversalJump
         private DataHandler mydatahandlerrr;
         //the projectile prefab is cached after the first lookup
         private GameObject cachedprojecfabbb;
-        public override float cooldownnn { get { return 6f; } }
-        public override float rangeee { get { return 20f; } }
+        public override float cooldown { get { return 6f; } }
+        public override float range { get { return 20f; } }
         //does the projectile launh stuff
         //weapondeenemy and dataofenemy can be null
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
@@ -431,9 +431,9 @@ namespace TraversalJump
     {
         private DataHandler mydatahandlerrr;
         private RigidbodyHolder myrigholderrr;
-        public override float cooldownnn {get { return 8f;}}
-        public override float rangeee { get { return 15f; } }
-        public override bool triggeredbygettinghitt { get { return true; } }
+        public override float cooldown {get { return 8f;}}
+        public override float range { get { return 15f; } }
+        public override bool triggeredbygettinghit { get { return true; } }
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
             if (mydatahandlerrr == null)
@@ -513,9 +513,9 @@ namespace TraversalJump
     //makes the unit very thin
     public class onewiththespaghetti : abilitybase
     {
-        public override float cooldownnn { get { return 0f; } }
+        public override float cooldown { get { return 0f; } }
 
-        public override float rangeee { get { return 0f; } }
+        public override float range { get { return 0f; } }
 
         private void Update()
         {
@@ -538,8 +538,8 @@ namespace TraversalJump
     public class swapplaces : abilitybase
     {
         private DataHandler mydatahandlerrr;
-        public override float cooldownnn { get { return 8f; } }
-        public override float rangeee { get { return 40f; } }
+        public override float cooldown { get { return 8f; } }
+        public override float range { get { return 40f; } }
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
             if (mydatahandlerrr == null)

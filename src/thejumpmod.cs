@@ -20,70 +20,68 @@ namespace TraversalJump
 	[BepInPlugin("lanretro.traversaljump", "Mobility Abilities", "1.2.1")]
 	public class thejumpmod : BaseUnityPlugin{ 
 		void Awake() { 
-			StartCoroutine(addwhenre());
+			StartCoroutine(addwhenready());
 		}
-		IEnumerator addwhenre() { 
+		IEnumerator addwhenready() { 
 			while (ContentDatabase.Instance()==null) {
 				yield return null;
 			}
 			foreach(abilitydef v in abilitydefs)
 			addability(v);
-			addstabwingz();
+			addstabwings();
 			// Activation waits until the gameplay settings instance exists, which can be later
 			// than the moment the content database appears.
 			while (!ServiceLocator.GetService<GlobalSettingsHandler>() || ServiceLocator.GetService<GlobalSettingsHandler>().GetSettingsInstance("GAMEPLAY_FLIP_COLORS") == null) {
 				yield return null;
 			}
-			foreach (GameObject val in sleepyabilitiesss) {
-				val.SetActive(true);
+			foreach (GameObject ability in sleepyabilities) {
+				ability.SetActive(true);
 			}
 		}
 		void addability(abilitydef def) {
-			string name = def.name;
-			int localindex = def.localid;
-			GameObject val = new GameObject(name);
+			GameObject abilityobject = new GameObject(def.name);
 			// The object is made inactive before any component is added, so Awake on those
-			// components waits until addwhenre activates it.
-			val.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(val);
-			val.hideFlags = HideFlags.DontSave;
-			Landfall.TABS.UnitEditor.SpecialAbility val2 = val.AddComponent<Landfall.TABS.UnitEditor.SpecialAbility>();
-			Landfall.TABS.CharacterItem val3 = val.GetComponent<Landfall.TABS.CharacterItem>();
+			// components waits until addwhenready activates it.
+			abilityobject.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(abilityobject);
+			abilityobject.hideFlags = HideFlags.DontSave;
+			Landfall.TABS.UnitEditor.SpecialAbility specialability = abilityobject.AddComponent<Landfall.TABS.UnitEditor.SpecialAbility>();
+			Landfall.TABS.CharacterItem characteritem = abilityobject.GetComponent<Landfall.TABS.CharacterItem>();
 			// Tags are only set if a CharacterItem is present on the new object. Without them the
 			// ability has no "Mobility Abilities" category.
-			if (val3 != null) {
-				val3.tags = new List<Landfall.TABS.CharacterItem.Tag> {
+			if (characteritem != null) {
+				characteritem.tags = new List<Landfall.TABS.CharacterItem.Tag> {
 new Landfall.TABS.CharacterItem.Tag {
 	tagType = Landfall.TABS.CharacterItem.TagType.Category,
 	value = "Mobility Abilities"
 }				};
 			}
-			Landfall.TABS.DatabaseEntity val4 = new Landfall.TABS.DatabaseEntity(Landfall.TABS.Workshop.WorkshopContentType.Ability) {
-				GUID = new Landfall.TABS.DatabaseID(738201400, localindex),
-				Name = name
+			Landfall.TABS.DatabaseEntity entity = new Landfall.TABS.DatabaseEntity(Landfall.TABS.Workshop.WorkshopContentType.Ability) {
+				GUID = new Landfall.TABS.DatabaseID(738201400, def.localid),
+				Name = def.name
 			};
-			doprivstuff(val2, "m_entity", val4);
-			if (def.themovetypeeee != null) {
-				attachthecustomabilityyy(val, def);
+			setprivatefield(specialability, "m_entity", entity);
+			if (def.movetype != null) {
+				attachcustomability(abilityobject, def);
 			} else {
-				thegenerics val5 = val.AddComponent<thegenerics>();
-				val5.kind = def.kind;
-				val5.howmuchforward = def.howmuchforward;
-				val5.howmuchup = def.howmuchup;
-				val5.howlongfreeze = def.howlongfreeze;
-				val5.range = def.range;
-				val5.cooldown = def.cooldown;
-				val5.enabled = false;
-				ConditionalEvent val6 = val.AddComponent<ConditionalEvent>();
-				val6.enabled = false;
-				ConditionalEventInstance val7 = new ConditionalEventInstance();
-				val7.delay = 0f;
-				val7.turnOnEvent = new UnityEvent();
-				val7.turnOffEvent = new UnityEvent();
-				val7.continuousEvent = new UnityEvent();
+				thegenerics generic = abilityobject.AddComponent<thegenerics>();
+				generic.kind = def.kind;
+				generic.howmuchforward = def.howmuchforward;
+				generic.howmuchup = def.howmuchup;
+				generic.howlongfreeze = def.howlongfreeze;
+				generic.range = def.range;
+				generic.cooldown = def.cooldown;
+				generic.enabled = false;
+				ConditionalEvent conditionalevent = abilityobject.AddComponent<ConditionalEvent>();
+				conditionalevent.enabled = false;
+				ConditionalEventInstance eventinstance = new ConditionalEventInstance();
+				eventinstance.delay = 0f;
+				eventinstance.turnOnEvent = new UnityEvent();
+				eventinstance.turnOffEvent = new UnityEvent();
+				eventinstance.continuousEvent = new UnityEvent();
 				// Both conditions start on cooldown. For example, Long Jump waits 3 seconds and
 				// then needs the nearest enemy within 6 units.
-				val7.conditions = new EventCondition[] {
+				eventinstance.conditions = new EventCondition[] {
 					new EventCondition {
 						conditionType = EventCondition.ConditionType.Counter,
 						startOnCD = true,
@@ -99,136 +97,134 @@ new Landfall.TABS.CharacterItem.Tag {
 						startOnCD = true
 					}
 				};
-				val7.turnOnEvent.AddListener(val5.TriggerFromEvent);
-				val6.events = new ConditionalEventInstance[1] { val7 };
+				eventinstance.turnOnEvent.AddListener(generic.TriggerFromEvent);
+				conditionalevent.events = new ConditionalEventInstance[1] { eventinstance };
 			}
-			val.AddComponent<onlyifequip>();
-			LandfallContentDatabase landfallContentDatabase = ContentDatabase.Instance().LandfallContentDatabase;
-			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> val8 = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
-			Dictionary<Landfall.TABS.DatabaseID, GameObject> val9 = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(landfallContentDatabase, "m_combatMoves");
+			abilityobject.AddComponent<onlyifequip>();
+			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
+			Dictionary<Landfall.TABS.DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(ContentDatabase.Instance().LandfallContentDatabase, "m_combatMoves");
 			// The indexer overwrites any entry with the same GUID, so a clash replaces an existing
 			// ability silently. If either private field is not found, the dictionary is null and
 			// these assignments throw.
-			val8[val4.GUID] = val;
-			val9[val4.GUID] = val;
-			sleepyabilitiesss.Add(val);
-			Logger.LogInfo((object)(name + " is now an ability cuz of jordan's abilities mod"));
+			assets[entity.GUID] = abilityobject;
+			combatmoves[entity.GUID] = abilityobject;
+			sleepyabilities.Add(abilityobject);
+			Logger.LogInfo((object)(def.name + " is now an ability cuz of jordan's abilities mod"));
 		}
-		void addstabwingz() {
-			LandfallContentDatabase landfallContentDatabase = ContentDatabase.Instance().LandfallContentDatabase;
-			GameObject val = null;
-			foreach (GameObject combatMove in landfallContentDatabase.GetCombatMoves()) {
+		void addstabwings() {
+			LandfallContentDatabase database = ContentDatabase.Instance().LandfallContentDatabase;
+			GameObject reaperwings = null;
+			foreach (GameObject combatmove in database.GetCombatMoves()) {
 				// The cast to UnityEngine.Object makes the null check use Unity's equality, which
 				// also treats destroyed objects as null.
-				if ((UnityEngine.Object)(object)combatMove != null && combatMove.GetComponentInChildren<ReaperWings>(true) != null) {
-					val = combatMove;
+				if ((UnityEngine.Object)(object)combatmove != null && combatmove.GetComponentInChildren<ReaperWings>(true) != null) {
+					reaperwings = combatmove;
 					break;
 				}
 			}
 			// Without a ReaperWings ability to clone, the stab-all variant is skipped and only a
 			// warning is logged.
-			if ((UnityEngine.Object)(object)val == null) {
+			if ((UnityEngine.Object)(object)reaperwings == null) {
 				Logger.LogWarning((object)"no find reaperwings in the abilitys so no stab all :(");
 				return;
 			}
-			GameObject val2 = new GameObject("daturtabilitypoe");
-			val2.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(val2);
-			val2.hideFlags = HideFlags.DontSave;
+			GameObject holder = new GameObject("daturtabilitypoe");
+			holder.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(holder);
+			holder.hideFlags = HideFlags.DontSave;
 			// The copy is made under an inactive parent, so its components do not wake up before
 			// the ReaperWings behaviour on them is swapped out below.
-			GameObject val3 = UnityEngine.Object.Instantiate<GameObject>(val, val2.transform);
-			val3.name = "Reaper Wings (Stab All)";
-			Landfall.TABS.CharacterItem componentInChildren = val3.GetComponentInChildren<Landfall.TABS.CharacterItem>(true);
-			if (componentInChildren == null) {
-				UnityEngine.Object.Destroy(val3);
-				UnityEngine.Object.Destroy(val2);
+			GameObject copy = UnityEngine.Object.Instantiate<GameObject>(reaperwings, holder.transform);
+			copy.name = "Reaper Wings (Stab All)";
+			Landfall.TABS.CharacterItem characteritem = copy.GetComponentInChildren<Landfall.TABS.CharacterItem>(true);
+			if (characteritem == null) {
+				UnityEngine.Object.Destroy(copy);
+				UnityEngine.Object.Destroy(holder);
 				Logger.LogWarning((object)"reaper wings thing has no char item :(");
 				return;
 			}
-			componentInChildren.tags = new List<Landfall.TABS.CharacterItem.Tag> {
+			characteritem.tags = new List<Landfall.TABS.CharacterItem.Tag> {
 new Landfall.TABS.CharacterItem.Tag {
   tagType = Landfall.TABS.CharacterItem.TagType.Category,
 value = "Mobility Abilities"
 			}
 			};
-			componentInChildren.Entity.Name = "Reaper Wings (Stab All)";
-			componentInChildren.Entity.GUID = new Landfall.TABS.DatabaseID(738201400, 738201466);
-			ReaperWings[] componentsInChildren = val3.GetComponentsInChildren<ReaperWings>(true);
-			foreach (ReaperWings val4 in componentsInChildren) {
-				reaperwingsstaball stabAllPatch = val4.gameObject.AddComponent<reaperwingsstaball>();
-				stabAllPatch.swingsfxnaem = val4.swingRef;
-				stabAllPatch.hitsfxnaem = val4.hitRef;
-				stabAllPatch.reachcurvee = val4.reachCurve;
-				stabAllPatch.backtoholdcurv = val4.goBackToHoldCurve;
-				stabAllPatch.backtoholdfolcurv = val4.goBackToHoldCurveFollowMainRigAmount;
-				stabAllPatch.curvofthrow = val4.throwCurve;
-				stabAllPatch.armrendrz = getprivatefield<Renderer[]>(val4, "armRenderers");
+			characteritem.Entity.Name = "Reaper Wings (Stab All)";
+			characteritem.Entity.GUID = new Landfall.TABS.DatabaseID(738201400, 738201466);
+			foreach (ReaperWings wings in copy.GetComponentsInChildren<ReaperWings>(true)) {
+				reaperwingsstaball staball = wings.gameObject.AddComponent<reaperwingsstaball>();
+				staball.swingsfxnaem = wings.swingRef;
+				staball.hitsfxnaem = wings.hitRef;
+				staball.reachcurvee = wings.reachCurve;
+				staball.backtoholdcurv = wings.goBackToHoldCurve;
+				staball.backtoholdfolcurv = wings.goBackToHoldCurveFollowMainRigAmount;
+				staball.curvofthrow = wings.throwCurve;
+				staball.armrendrz = getprivatefield<Renderer[]>(wings, "armRenderers");
 				// The curves, sound refs and arm renderers must be copied before this call,
 				// because the ReaperWings component is removed at once and only reaperwingsstaball
 				// is left on the copy.
-				UnityEngine.Object.DestroyImmediate(val4);
+				UnityEngine.Object.DestroyImmediate(wings);
 			}
-			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> val5 = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
-			Dictionary<Landfall.TABS.DatabaseID, GameObject> val6 = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(landfallContentDatabase, "m_combatMoves");
-			val5[componentInChildren.Entity.GUID] = val3;
-			val6[componentInChildren.Entity.GUID] = val3;
+			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
+			Dictionary<Landfall.TABS.DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(database, "m_combatMoves");
+			assets[characteritem.Entity.GUID] = copy;
+			combatmoves[characteritem.Entity.GUID] = copy;
 			Logger.LogInfo((object)"Reaper Wings (Stab All) is now an ability cuz of jordan's abilities mod, it stabs everyone now");
 		}
-		void attachthecustomabilityyy(GameObject val, abilitydef def) {
-			// themovetypeeee must derive from abilitybase and be a Component, or this cast or
+		void attachcustomability(GameObject abilityobject, abilitydef def) {
+			// movetype must derive from abilitybase and be a Component, or this cast or
 			// AddComponent fails.
-			abilitybase val2 = (abilitybase)(object)val.AddComponent(def.themovetypeeee);
-			val2.enabled = false;
+			abilitybase ability = (abilitybase)(object)abilityobject.AddComponent(def.movetype);
+			ability.enabled = false;
 			// With both cooldown and range at zero or below, no ConditionalEvent is added, so
 			// nothing here ever triggers the move.
-			if (val2.cooldownnn <= 0f && val2.rangeee <= 0f) { 
+			if (ability.cooldown <= 0f && ability.range <= 0f) { 
 				return;
 			}
-			List<EventCondition> list = new List<EventCondition>();
-			if (val2.triggeredbygettinghitt) {
-				list.Add(new EventCondition {
+			List<EventCondition> conditions = new List<EventCondition>();
+			if (ability.triggeredbygettinghit) {
+				conditions.Add(new EventCondition {
 					conditionType = EventCondition.ConditionType.OnHit
 				});
 			}
-			list.Add(new EventCondition {
+			conditions.Add(new EventCondition {
 				conditionType = EventCondition.ConditionType.Range,
 				whichRange = EventCondition.WhichRange.Nearest,
 				valueType = EventCondition.ValueType.Absolute,
-				value = val2.rangeee,
+				value = ability.range,
 				startOnCD = true
 			});
-			list.Add(new EventCondition {
+			conditions.Add(new EventCondition {
 				conditionType = EventCondition.ConditionType.Counter,
-				startOnCD = !val2.triggeredbygettinghitt,
-				value = val2.cooldownnn,
-				counter = val2.cooldownnn
+				startOnCD = !ability.triggeredbygettinghit,
+				value = ability.cooldown,
+				counter = ability.cooldown
 			});
-			ConditionalEvent val3 = val.AddComponent<ConditionalEvent>();
-			val3.enabled = false;
-			ConditionalEventInstance val4 = new ConditionalEventInstance();
-			val4.delay = 0f;
-			val4.turnOnEvent = new UnityEvent();
-			val4.turnOffEvent = new UnityEvent();
-			val4.continuousEvent = new UnityEvent();
-			val4.conditions = list.ToArray();
-			val4.turnOnEvent.AddListener(val2.TriggerFromEvent);
-			val3.events = new ConditionalEventInstance[1] { val4 };
+			ConditionalEvent conditionalevent = abilityobject.AddComponent<ConditionalEvent>();
+			conditionalevent.enabled = false;
+			ConditionalEventInstance eventinstance = new ConditionalEventInstance();
+			eventinstance.delay = 0f;
+			eventinstance.turnOnEvent = new UnityEvent();
+			eventinstance.turnOffEvent = new UnityEvent();
+			eventinstance.continuousEvent = new UnityEvent();
+			eventinstance.conditions = conditions.ToArray();
+			eventinstance.turnOnEvent.AddListener(ability.TriggerFromEvent);
+			conditionalevent.events = new ConditionalEventInstance[1] { eventinstance };
 		}
-		static void doprivstuff(object obj, string fieldname, object value) {
+		static void setprivatefield(object obj, string fieldname, object value) {
 			// A missing field is skipped silently, so a renamed m_entity leaves the ability
 			// without its entity and gives no error.
-			getanyfieldd(obj.GetType(), fieldname)?.SetValue(obj, value);
+			getanyfield(obj.GetType(), fieldname)?.SetValue(obj, value);
 		}
 		static T getprivatefield<T>(object obj, string fieldname) {
-			FieldInfo val = getanyfieldd(obj.GetType(), fieldname);
-			if (val == null) {
+			FieldInfo field = getanyfield(obj.GetType(), fieldname);
+			if (field == null) {
 				// A missing field yields null for reference types, not an exception.
 				return default(T);
 			}
-			return (T)val.GetValue(obj);
+			return (T)field.GetValue(obj);
 		}
-		static FieldInfo getanyfieldd(Type t, string fieldname) {
+		static FieldInfo getanyfield(Type t, string fieldname) {
 			// GetField with NonPublic does not return private fields declared on base classes, so
 			// each base type is searched in turn.
 			while (t != null) {
@@ -304,23 +300,23 @@ value = "Mobility Abilities"
 		new abilitydef{
 			name = "Fireball Summon",
 			localid = 738201462,
-			themovetypeeee = typeof(projectilethrow)
+			movetype = typeof(projectilethrow)
 		},
 		new abilitydef{
 			name = "Teleport Dodge",
 			localid = 738201463,
-			themovetypeeee = typeof(blinkbehindenemy)
+			movetype = typeof(blinkbehindenemy)
 		},
 		new abilitydef{
 			name = "Become Spaghetti",
 			localid = 738201464,
-			themovetypeeee = typeof(onewiththespaghetti)
+			movetype = typeof(onewiththespaghetti)
 		},
 		new abilitydef{
 			name = "Swap Places",
 			localid = 738201465,
-			themovetypeeee = typeof(swapplaces)
+			movetype = typeof(swapplaces)
 		}};
-		List<GameObject> sleepyabilitiesss = new List<GameObject>();
+		List<GameObject> sleepyabilities = new List<GameObject>();
 	}
 }
