@@ -45,19 +45,19 @@ namespace TraversalJump
 			abilityobject.SetActive(false);
 			UnityEngine.Object.DontDestroyOnLoad(abilityobject);
 			abilityobject.hideFlags = HideFlags.DontSave;
-			Landfall.TABS.UnitEditor.SpecialAbility specialability = abilityobject.AddComponent<Landfall.TABS.UnitEditor.SpecialAbility>();
-			Landfall.TABS.CharacterItem characteritem = abilityobject.GetComponent<Landfall.TABS.CharacterItem>();
+			SpecialAbility specialability = abilityobject.AddComponent<SpecialAbility>();
+			CharacterItem characteritem = abilityobject.GetComponent<CharacterItem>();
 			// Tags are only set if a CharacterItem is present on the new object. Without them the
 			// ability has no "Mobility Abilities" category.
 			if (characteritem != null) {
-				characteritem.tags = new List<Landfall.TABS.CharacterItem.Tag> {
-new Landfall.TABS.CharacterItem.Tag {
-	tagType = Landfall.TABS.CharacterItem.TagType.Category,
+				characteritem.tags = new List<CharacterItem.Tag> {
+new CharacterItem.Tag {
+	tagType = CharacterItem.TagType.Category,
 	value = "Mobility Abilities"
 }				};
 			}
-			Landfall.TABS.DatabaseEntity entity = new Landfall.TABS.DatabaseEntity(Landfall.TABS.Workshop.WorkshopContentType.Ability) {
-				GUID = new Landfall.TABS.DatabaseID(738201400, def.localid),
+			DatabaseEntity entity = new DatabaseEntity(WorkshopContentType.Ability) {
+				GUID = new DatabaseID(738201400, def.localid),
 				Name = def.name
 			};
 			setprivatefield(specialability, "m_entity", entity);
@@ -98,34 +98,32 @@ new Landfall.TABS.CharacterItem.Tag {
 					}
 				};
 				eventinstance.turnOnEvent.AddListener(generic.TriggerFromEvent);
-				conditionalevent.events = new ConditionalEventInstance[1] { eventinstance };
+				conditionalevent.events = new ConditionalEventInstance[] { eventinstance };
 			}
 			abilityobject.AddComponent<onlyifequip>();
-			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
-			Dictionary<Landfall.TABS.DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(ContentDatabase.Instance().LandfallContentDatabase, "m_combatMoves");
+			Dictionary<DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
+			Dictionary<DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<DatabaseID, GameObject>>(ContentDatabase.Instance().LandfallContentDatabase, "m_combatMoves");
 			// The indexer overwrites any entry with the same GUID, so a clash replaces an existing
 			// ability silently. If either private field is not found, the dictionary is null and
 			// these assignments throw.
 			assets[entity.GUID] = abilityobject;
 			combatmoves[entity.GUID] = abilityobject;
 			sleepyabilities.Add(abilityobject);
-			Logger.LogInfo((object)(def.name + " is now an ability cuz of jordan's abilities mod"));
+			Logger.LogInfo(def.name + " is now an ability cuz of jordan's abilities mod");
 		}
 		void addstabwings() {
 			LandfallContentDatabase database = ContentDatabase.Instance().LandfallContentDatabase;
 			GameObject reaperwings = null;
 			foreach (GameObject combatmove in database.GetCombatMoves()) {
-				// The cast to UnityEngine.Object makes the null check use Unity's equality, which
-				// also treats destroyed objects as null.
-				if ((UnityEngine.Object)(object)combatmove != null && combatmove.GetComponentInChildren<ReaperWings>(true) != null) {
+				if (combatmove != null && combatmove.GetComponentInChildren<ReaperWings>(true) != null) {
 					reaperwings = combatmove;
 					break;
 				}
 			}
 			// Without a ReaperWings ability to clone, the stab-all variant is skipped and only a
 			// warning is logged.
-			if ((UnityEngine.Object)(object)reaperwings == null) {
-				Logger.LogWarning((object)"no find reaperwings in the abilitys so no stab all :(");
+			if (reaperwings == null) {
+				Logger.LogWarning("no find reaperwings in the abilitys so no stab all :(");
 				return;
 			}
 			GameObject holder = new GameObject("daturtabilitypoe");
@@ -134,23 +132,23 @@ new Landfall.TABS.CharacterItem.Tag {
 			holder.hideFlags = HideFlags.DontSave;
 			// The copy is made under an inactive parent, so its components do not wake up before
 			// the ReaperWings behaviour on them is swapped out below.
-			GameObject copy = UnityEngine.Object.Instantiate<GameObject>(reaperwings, holder.transform);
+			GameObject copy = UnityEngine.Object.Instantiate(reaperwings, holder.transform);
 			copy.name = "Reaper Wings (Stab All)";
-			Landfall.TABS.CharacterItem characteritem = copy.GetComponentInChildren<Landfall.TABS.CharacterItem>(true);
+			CharacterItem characteritem = copy.GetComponentInChildren<CharacterItem>(true);
 			if (characteritem == null) {
 				UnityEngine.Object.Destroy(copy);
 				UnityEngine.Object.Destroy(holder);
-				Logger.LogWarning((object)"reaper wings thing has no char item :(");
+				Logger.LogWarning("reaper wings thing has no char item :(");
 				return;
 			}
-			characteritem.tags = new List<Landfall.TABS.CharacterItem.Tag> {
-new Landfall.TABS.CharacterItem.Tag {
-  tagType = Landfall.TABS.CharacterItem.TagType.Category,
+			characteritem.tags = new List<CharacterItem.Tag> {
+new CharacterItem.Tag {
+  tagType = CharacterItem.TagType.Category,
 value = "Mobility Abilities"
 			}
 			};
 			characteritem.Entity.Name = "Reaper Wings (Stab All)";
-			characteritem.Entity.GUID = new Landfall.TABS.DatabaseID(738201400, 738201466);
+			characteritem.Entity.GUID = new DatabaseID(738201400, 738201466);
 			foreach (ReaperWings wings in copy.GetComponentsInChildren<ReaperWings>(true)) {
 				reaperwingsstaball staball = wings.gameObject.AddComponent<reaperwingsstaball>();
 				staball.swingsfxnaem = wings.swingRef;
@@ -165,16 +163,16 @@ value = "Mobility Abilities"
 				// is left on the copy.
 				UnityEngine.Object.DestroyImmediate(wings);
 			}
-			Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
-			Dictionary<Landfall.TABS.DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<Landfall.TABS.DatabaseID, GameObject>>(database, "m_combatMoves");
+			Dictionary<DatabaseID, UnityEngine.Object> assets = getprivatefield<Dictionary<DatabaseID, UnityEngine.Object>>(ContentDatabase.Instance().AssetLoader, "m_nonStreamableAssets");
+			Dictionary<DatabaseID, GameObject> combatmoves = getprivatefield<Dictionary<DatabaseID, GameObject>>(database, "m_combatMoves");
 			assets[characteritem.Entity.GUID] = copy;
 			combatmoves[characteritem.Entity.GUID] = copy;
-			Logger.LogInfo((object)"Reaper Wings (Stab All) is now an ability cuz of jordan's abilities mod, it stabs everyone now");
+			Logger.LogInfo("Reaper Wings (Stab All) is now an ability cuz of jordan's abilities mod, it stabs everyone now");
 		}
 		void attachcustomability(GameObject abilityobject, abilitydef def) {
 			// movetype must derive from abilitybase and be a Component, or this cast or
 			// AddComponent fails.
-			abilitybase ability = (abilitybase)(object)abilityobject.AddComponent(def.movetype);
+			abilitybase ability = (abilitybase)abilityobject.AddComponent(def.movetype);
 			ability.enabled = false;
 			// With both cooldown and range at zero or below, no ConditionalEvent is added, so
 			// nothing here ever triggers the move.
@@ -209,7 +207,7 @@ value = "Mobility Abilities"
 			eventinstance.continuousEvent = new UnityEvent();
 			eventinstance.conditions = conditions.ToArray();
 			eventinstance.turnOnEvent.AddListener(ability.TriggerFromEvent);
-			conditionalevent.events = new ConditionalEventInstance[1] { eventinstance };
+			conditionalevent.events = new ConditionalEventInstance[] { eventinstance };
 		}
 		static void setprivatefield(object obj, string fieldname, object value) {
 			// A missing field is skipped silently, so a renamed m_entity leaves the ability
