@@ -34,12 +34,12 @@ namespace TraversalJump
         //this is what triggers the move via event listeners, at the unit's current target
         public void TriggerFromEvent()
         {
-            DataHandler dadada = transform.root.GetComponentInChildren<DataHandler>();
-            if (dadada == null || dadada.targetData == null)
+            DataHandler mydata = transform.root.GetComponentInChildren<DataHandler>();
+            if (mydata == null || mydata.targetData == null)
             {
                 return;
             }
-            DoMove(null, dadada.targetData.torso.GetComponent<Rigidbody>(), dadada.targetData);
+            DoMove(null, mydata.targetData.torso.GetComponent<Rigidbody>(), mydata.targetData);
         }
     }
 
@@ -49,37 +49,37 @@ namespace TraversalJump
         //which of the launch/pull/freeze moves this is
         public movekind kind;
         //basically just here so the trigger doesnt spam 20 times in a row
-        private float nextfiretimee = 0f;
-        private DataHandler dadada;
-        private RigidbodyHolder holddarigs;
+        private float nextfiretime = 0f;
+        private DataHandler mydata;
+        private RigidbodyHolder myrigs;
         private void Awake()
         {
-            dadada = transform.root.GetComponentInChildren<DataHandler>();
-            holddarigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
+            mydata = transform.root.GetComponentInChildren<DataHandler>();
+            myrigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
         }
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
-            if (dadada == null)
+            if (mydata == null)
             {
                 // Looked up again whenever it is null, so a handler missing at Awake is retried on
                 // each move.
-                dadada = transform.root.GetComponentInChildren<DataHandler>();
+                mydata = transform.root.GetComponentInChildren<DataHandler>();
             }
-            if (holddarigs == null)
+            if (myrigs == null)
             {
-                holddarigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
+                myrigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
             }
-            if (dadada == null || dadada.torso == null)
+            if (mydata == null || mydata.torso == null)
             {
                 return;
             }
             // Without a Rigidbody on the torso, no move happens at all.
-            Rigidbody torso = dadada.torso.GetComponent<Rigidbody>();
+            Rigidbody torso = mydata.torso.GetComponent<Rigidbody>();
             if (torso != null)
             {
                 if (kind == movekind.launch)
                 {
-                    Rigidbody hip = dadada.hip != null ? dadada.hip.GetComponent<Rigidbody>() : null;
+                    Rigidbody hip = mydata.hip != null ? mydata.hip.GetComponent<Rigidbody>() : null;
                     StartCoroutine(dolaunch(torso, hip, torsoofenemy));
                 }
                 else if (kind == movekind.pull)
@@ -96,14 +96,14 @@ namespace TraversalJump
         public void TriggerFromEvent()
         {
             // Time.time is scaled game time, so the cooldown stretches in slow motion.
-            if (Time.time < nextfiretimee)
+            if (Time.time < nextfiretime)
             {
                 return;
             }
             Rigidbody mypoorvictim = null;
             if (kind == movekind.launch || kind == movekind.pull)
             {
-                mypoorvictim = nearestotorso(range);
+                mypoorvictim = nearesttorso(range);
                 //cooldown doesnt reset if victim not found (i actually like it)
                 if (mypoorvictim == null )
                 {
@@ -113,20 +113,20 @@ namespace TraversalJump
             // The cooldown starts only once the move actually fires. Launch and pull with no
             // victim in range return above without spending it. Freeze needs no victim and always
             // spends it.
-            nextfiretimee = Time.time + cooldown;
+            nextfiretime = Time.time + cooldown;
             DoMove(null, mypoorvictim, null);
         }
-        private Rigidbody nearestotorso(float searchradius)
+        private Rigidbody nearesttorso(float searchradius)
         {
-            if (dadada == null || dadada.torso == null)
+            if (mydata == null || mydata.torso == null)
             {
                 return null;
             }
-            Vector3 mytorsosaid = dadada.torso.position;
+            Vector3 mytorsopos = mydata.torso.position;
 
             //all colliders within this sphere get packaged into an array
-            Collider[] allvictims = Physics.OverlapSphere(mytorsosaid, searchradius);
-            Unit myunittt = transform.root.GetComponent<Unit>();
+            Collider[] allvictims = Physics.OverlapSphere(mytorsopos, searchradius);
+            Unit myunit = transform.root.GetComponent<Unit>();
             Rigidbody closestvictim = null;
             float closestvictimdistance = float.MaxValue;
 
@@ -136,20 +136,20 @@ namespace TraversalJump
                 Unit enemy = allvictims[i].GetComponentInParent<Unit>();
                 //enemy is not null
                 //enemy unit is not us
-                if (enemy == null || enemy == myunittt)
+                if (enemy == null || enemy == myunit)
                 {
                     continue;
                 }
-                DataHandler verysuspicious = enemy.GetComponentInChildren<DataHandler>();
+                DataHandler enemydata = enemy.GetComponentInChildren<DataHandler>();
                 //allies are no victims
-                if (verysuspicious != null && verysuspicious.torso != null && verysuspicious.team != dadada.team)
+                if (enemydata != null && enemydata.torso != null && enemydata.team != mydata.team)
                 {
-                    float whytho = Vector3.Distance(mytorsosaid, verysuspicious.torso.position);
+                    float distance = Vector3.Distance(mytorsopos, enemydata.torso.position);
                     // A strict comparison keeps the first-found unit on a tie.
-                    if (whytho < closestvictimdistance)
+                    if (distance < closestvictimdistance)
                     {
-                        closestvictimdistance = whytho;
-                        closestvictim = verysuspicious.torso.GetComponent<Rigidbody>();
+                        closestvictimdistance = distance;
+                        closestvictim = enemydata.torso.GetComponent<Rigidbody>();
                     }
                 }
             }
@@ -166,11 +166,11 @@ namespace TraversalJump
             // below or on top of us, the facing is left unchanged.
             if (whereamigoing.sqrMagnitude > 0.001f)
             {
-                Quaternion techie = Quaternion.LookRotation(whereamigoing.normalized);
-                torsorig.transform.rotation = techie;
+                Quaternion facing = Quaternion.LookRotation(whereamigoing.normalized);
+                torsorig.transform.rotation = facing;
                 if (hiprig != null)
                 {
-                    hiprig.transform.rotation = techie;
+                    hiprig.transform.rotation = facing;
                 }
             }
             //how fast do we wanna go and wee upwards
@@ -206,26 +206,26 @@ namespace TraversalJump
             {
                 hiprig.velocity = wantvel;
             }
-            if (dadada != null)
+            if (mydata != null)
             {
                 // Max keeps a longer no-fall window already set elsewhere from being shortened.
-                dadada.cantFallForSeconds = Mathf.Max(dadada.cantFallForSeconds, 0.4f);
+                mydata.cantFallForSeconds = Mathf.Max(mydata.cantFallForSeconds, 0.4f);
             }
         }
         //just check if we have a vaild target and pull it yk
-        private void dopull(Rigidbody elrig, Rigidbody torsoofenemy)
+        private void dopull(Rigidbody mytorso, Rigidbody torsoofenemy)
         {
             if (torsoofenemy != null)
             {
                 // Pull speed reuses howmuchforward. The pull lasts at most 0.5 s and stops once
                 // the target is within 1.5 units.
-                StartCoroutine(pulltowardsgood(torsoofenemy, elrig, howmuchforward, 0.5f, 1.5f));
+                StartCoroutine(pulltowards(torsoofenemy, mytorso, howmuchforward, 0.5f, 1.5f));
             }
         }
-        private IEnumerator pulltowardsgood(Rigidbody target, Rigidbody anchor, float speed, float duration, float stopdist)
+        private IEnumerator pulltowards(Rigidbody target, Rigidbody anchor, float speed, float duration, float stopdist)
         {
-            float howlongitisbe = 0f;
-            while (howlongitisbe < duration)
+            float elapsed = 0f;
+            while (elapsed < duration)
             {
                 //null check
                 if (target == null || anchor == null)
@@ -241,9 +241,9 @@ namespace TraversalJump
                     break;
                 }
                 Vector3 desiredvec = toanchor.normalized * speed;
-                if (howlongitisbe < howlongramp)
+                if (elapsed < howlongramp)
                 {
-                    float t = Mathf.Clamp01(howlongitisbe / howlongramp);
+                    float t = Mathf.Clamp01(elapsed / howlongramp);
                     //look at dolaunch for the actual info this is the same
                     target.velocity = desiredvec * Mathf.Sin(t * Mathf.PI * 0.5f);
                 }
@@ -254,49 +254,49 @@ namespace TraversalJump
                 yield return new WaitForFixedUpdate();
                 // Time advances after the yield, so the first step runs at t = 0 and gives the
                 // target zero velocity.
-                howlongitisbe += Time.fixedDeltaTime;
+                elapsed += Time.fixedDeltaTime;
             }
         }
         private IEnumerator dofreeze()
         {
-            List<Rigidbody> msgs = new List<Rigidbody>();
+            List<Rigidbody> rigs = new List<Rigidbody>();
 
             //first collect all of our own rigs
-            if (holddarigs != null && holddarigs.AllRigs != null)
+            if (myrigs != null && myrigs.AllRigs != null)
             {
-                msgs.AddRange(holddarigs.AllRigs);
+                rigs.AddRange(myrigs.AllRigs);
             }
 
             //all weapon rigs (in hand)
-            WeaponHandler youknowtheonewaaay = transform.root.GetComponentInChildren<WeaponHandler>();
-            if (youknowtheonewaaay != null)
+            WeaponHandler weapons = transform.root.GetComponentInChildren<WeaponHandler>();
+            if (weapons != null)
             {
-                if (youknowtheonewaaay.rightWeapon != null && youknowtheonewaaay.rightWeapon.rigidbody != null)
+                if (weapons.rightWeapon != null && weapons.rightWeapon.rigidbody != null)
                 {
-                    msgs.Add(youknowtheonewaaay.rightWeapon.rigidbody);
+                    rigs.Add(weapons.rightWeapon.rigidbody);
                 }
-                if (youknowtheonewaaay.leftWeapon != null && youknowtheonewaaay.leftWeapon.rigidbody != null)
+                if (weapons.leftWeapon != null && weapons.leftWeapon.rigidbody != null)
                 {
-                    msgs.Add(youknowtheonewaaay.leftWeapon.rigidbody);
+                    rigs.Add(weapons.leftWeapon.rigidbody);
                 }
             }
 
             //worst case scenario the torso will be the fallback
-            if (msgs.Count == 0 && dadada != null && dadada.torso != null)
+            if (rigs.Count == 0 && mydata != null && mydata.torso != null)
             {
-                Rigidbody fallbackkk = dadada.torso.GetComponent<Rigidbody>();
-                if (fallbackkk != null)
+                Rigidbody fallback = mydata.torso.GetComponent<Rigidbody>();
+                if (fallback != null)
                 {
-                    msgs.Add(fallbackkk);
+                    rigs.Add(fallback);
                 }
             }
 
             //iteratae through rigs and if they exist and are not kinematic already freeze them
             //only the ones we froze get unfrozen later
             List<Rigidbody> actuallyfroze = new List<Rigidbody>();
-            for (int i = 0; i < msgs.Count; i++)
+            for (int i = 0; i < rigs.Count; i++)
             {
-                Rigidbody rb = msgs[i];
+                Rigidbody rb = rigs[i];
                 // Rigs that are already kinematic are left alone and never recorded. The unfreeze
                 // then only releases what this freeze changed. A rig listed twice is recorded
                 // once, because its second visit already sees it kinematic.
@@ -335,20 +335,20 @@ namespace TraversalJump
     //this is the ablility projectile throw
     public class projectilethrow : abilitybase
     {
-        private DataHandler mydatahandlerrr;
+        private DataHandler mydata;
         //the projectile prefab is cached after the first lookup
-        private GameObject cachedprojecfabbb;
+        private GameObject cachedprojectileprefab;
         public override float cooldown { get { return 6f; } }
         public override float range { get { return 20f; } }
         //does the projectile launh stuff
         //weapondeenemy and dataofenemy can be null
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
-            if (mydatahandlerrr == null)
+            if (mydata == null)
             {
-                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+                mydata = transform.root.GetComponentInChildren<DataHandler>();
             }
-            if (mydatahandlerrr == null || mydatahandlerrr.torso == null)
+            if (mydata == null || mydata.torso == null)
             {
                 return;
             }
@@ -358,21 +358,21 @@ namespace TraversalJump
                 return;
             }
             //doesnt throw projectiles at allies
-            if (dataofenemy != null && dataofenemy.team == mydatahandlerrr.team)
+            if (dataofenemy != null && dataofenemy.team == mydata.team)
             {
                 return;
             }
             // Only a successful lookup is cached. If no projectile matches, the database is
             // searched again on every call.
-            if (cachedprojecfabbb == null)
+            if (cachedprojectileprefab == null)
             {
-                cachedprojecfabbb = findtheprojeee(whatprojectileeee);
+                cachedprojectileprefab = findprojectile(projectilename);
             }
-            if (cachedprojecfabbb == null)
+            if (cachedprojectileprefab == null)
             {
                 return;
             }
-            Vector3 fromhere = mydatahandlerrr.torso.position + Vector3.up * howfarupppp;
+            Vector3 fromhere = mydata.torso.position + Vector3.up * howfarup;
             Vector3 tothere= torsoofenemy.position - fromhere;
             //no usable direction
             if (tothere.sqrMagnitude < 0.0001f)
@@ -381,25 +381,25 @@ namespace TraversalJump
             }
             tothere.Normalize();
             //materialize the projectile
-            GameObject spawnedd = UnityEngine.Object.Instantiate(cachedprojecfabbb, fromhere, Quaternion.LookRotation(tothere));
-            TeamHolder teammmy = spawnedd.GetComponent<TeamHolder>();
-            if (teammmy == null)
+            GameObject spawned = UnityEngine.Object.Instantiate(cachedprojectileprefab, fromhere, Quaternion.LookRotation(tothere));
+            TeamHolder teamholder = spawned.GetComponent<TeamHolder>();
+            if (teamholder == null)
             {
-                teammmy = spawnedd.AddComponent<TeamHolder>();
+                teamholder = spawned.AddComponent<TeamHolder>();
             }
             //set the team, spawner and target of the projectile
-            teammmy.team = mydatahandlerrr.team;
-            teammmy.spawner = transform.root.gameObject;
-            teammmy.target = torsoofenemy;
-            MoveTransform flythinggggg = spawnedd.GetComponentInChildren<MoveTransform>();
-            if (flythinggggg != null)
+            teamholder.team = mydata.team;
+            teamholder.spawner = transform.root.gameObject;
+            teamholder.target = torsoofenemy;
+            MoveTransform mover = spawned.GetComponentInChildren<MoveTransform>();
+            if (mover != null)
             {
-                flythinggggg.worldImpulse = tothere * howfastlaunchhh;
+                mover.worldImpulse = tothere * launchspeed;
             }
         }
 
         //looks up the projectile by name in the content database
-        private GameObject findtheprojeee(string namehassss)
+        private GameObject findprojectile(string namepart)
         {
             foreach (GameObject single in DM.ContentDatabase.Instance().LandfallContentDatabase.GetProjectiles())
             {
@@ -409,73 +409,73 @@ namespace TraversalJump
                     continue;
                 }
                 //use the display name of the entity if there is one, otherwise the object name
-                ProjectileEntity wearehere = single.GetComponent<ProjectileEntity>();
+                ProjectileEntity entity = single.GetComponent<ProjectileEntity>();
                 // The display name is used only when the entity is set, otherwise the object name.
-                string qprojectile = wearehere != null && wearehere.Entity != null ? wearehere.DisplayName : single.name;
+                string shownname = entity != null && entity.Entity != null ? entity.DisplayName : single.name;
                 // Case-insensitive substring match. The first projectile in database order whose
                 // name contains the text wins.
-                if (!string.IsNullOrEmpty(qprojectile) && qprojectile.ToLowerInvariant().Contains(namehassss.ToLowerInvariant()))
+                if (!string.IsNullOrEmpty(shownname) && shownname.ToLowerInvariant().Contains(namepart.ToLowerInvariant()))
                 {
                     return single;
                 }
             }
             return null;
         }
-        private string whatprojectileeee = "fireball";
-        private float howfastlaunchhh = 25f;
-        private float howfarupppp = 1f;
+        private string projectilename = "fireball";
+        private float launchspeed = 25f;
+        private float howfarup = 1f;
     }
 
     //literally teleport doohickey
     public class blinkbehindenemy : abilitybase
     {
-        private DataHandler mydatahandlerrr;
-        private RigidbodyHolder myrigholderrr;
+        private DataHandler mydata;
+        private RigidbodyHolder myrigs;
         public override float cooldown {get { return 8f;}}
         public override float range { get { return 15f; } }
         public override bool triggeredbygettinghit { get { return true; } }
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
-            if (mydatahandlerrr == null)
+            if (mydata == null)
             {
-                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+                mydata = transform.root.GetComponentInChildren<DataHandler>();
             }
-            if (myrigholderrr == null)
+            if (myrigs == null)
             {
-                myrigholderrr = transform.root.GetComponentInChildren<RigidbodyHolder>();
+                myrigs = transform.root.GetComponentInChildren<RigidbodyHolder>();
             }
-            if (mydatahandlerrr == null || mydatahandlerrr.torso == null)
+            if (mydata == null || mydata.torso == null)
             {
                 return;
             }
-            Rigidbody attacker = findattackertorsooo(weapondeenemy, torsoofenemy);
+            Rigidbody attacker = findattackertorso(weapondeenemy, torsoofenemy);
             if (attacker == null)
             {
                 return;
             }
 
             //ok gotta put us on the opposite side of the guy we are blinking behind
-            Vector3 frooom = attacker.position - mydatahandlerrr.torso.position;
-            frooom.y = 0f;
+            Vector3 away = attacker.position - mydata.torso.position;
+            away.y = 0f;
             //if there is less than a really tiny difference we return
-            if (frooom.sqrMagnitude < 0.0001f)
+            if (away.sqrMagnitude < 0.0001f)
             {
                 return;
             }
-            frooom.Normalize();
+            away.Normalize();
             //a tad behind the enemy and a bit up
-            Vector3 toooo = attacker.position + frooom * howfarbehindenemyyy;
-            toooo.y += howfarupppp;
+            Vector3 destination = attacker.position + away * howfarbehindenemy;
+            destination.y += howfarup;
             // The whole root is shifted by the torso-to-destination offset, so every part keeps
             // its pose relative to the torso.
-            transform.root.position += toooo - mydatahandlerrr.torso.position;
+            transform.root.position += destination - mydata.torso.position;
             // Pushes the moved transforms into the physics scene now, so overlap and collision
             // queries before the next step see the new position.
             Physics.SyncTransforms();
             //zero the velocity because im teleporting anyways
-            if (myrigholderrr != null && myrigholderrr.AllRigs != null)
+            if (myrigs != null && myrigs.AllRigs != null)
             {
-                foreach (Rigidbody rig in myrigholderrr.AllRigs)
+                foreach (Rigidbody rig in myrigs.AllRigs)
                 {
                     if (rig != null && !rig.isKinematic)
                     {
@@ -485,29 +485,29 @@ namespace TraversalJump
                 }
             }
 
-            if (mydatahandlerrr != null )
+            if (mydata != null )
             {
-                mydatahandlerrr.cantFallForSeconds = Mathf.Max(mydatahandlerrr.cantFallForSeconds, 0.5f);
+                mydata.cantFallForSeconds = Mathf.Max(mydata.cantFallForSeconds, 0.5f);
             }
         }
         //prefer the main rig of the unit holding the weapon that hit us, otherwise the torso
-        private Rigidbody findattackertorsooo(Rigidbody weapondeenemy, Rigidbody torsoofenemy)
+        private Rigidbody findattackertorso(Rigidbody weapondeenemy, Rigidbody torsoofenemy)
         {
             if (weapondeenemy != null)
             {
                 // The hitting weapon's parent Unit leads to the attacker's main rig even when the
                 // weapon is held away from its body.
-                Unit vwwwrommmm = weapondeenemy.GetComponentInParent<Unit>();
-                if (vwwwrommmm != null && vwwwrommmm.data != null && vwwwrommmm.data.mainRig != null)
+                Unit attackerunit = weapondeenemy.GetComponentInParent<Unit>();
+                if (attackerunit != null && attackerunit.data != null && attackerunit.data.mainRig != null)
                 {
-                    return vwwwrommmm.data.mainRig;
+                    return attackerunit.data.mainRig;
                 }
             }
             return torsoofenemy;
         }
 
-        private float howfarbehindenemyyy = 1.5f;
-        private float howfarupppp = 1f;
+        private float howfarbehindenemy = 1.5f;
+        private float howfarup = 1f;
     }
 
     //makes the unit very thin
@@ -520,10 +520,10 @@ namespace TraversalJump
         private void Update()
         {
             //keep the original y scale but set x and z to the thin value
-            Vector3 jacobs = transform.root.localScale;
+            Vector3 scale = transform.root.localScale;
             // Reapplied every frame, so any other change to the root's x or z scale is
             // overwritten. Only y is kept.
-            transform.root.localScale = new Vector3(howthinnnn, jacobs.y, howthinnnn);
+            transform.root.localScale = new Vector3(howthin, scale.y, howthin);
         }
 
         //func does nothing
@@ -531,23 +531,23 @@ namespace TraversalJump
         {
         }
 
-        private float howthinnnn = 0.1f;
+        private float howthin = 0.1f;
     }
 
     //as the name suggests this is the ability where the player and target swap places
     public class swapplaces : abilitybase
     {
-        private DataHandler mydatahandlerrr;
+        private DataHandler mydata;
         public override float cooldown { get { return 8f; } }
         public override float range { get { return 40f; } }
         public override void DoMove(Rigidbody weapondeenemy, Rigidbody torsoofenemy, DataHandler dataofenemy)
         {
-            if (mydatahandlerrr == null)
+            if (mydata == null)
             {
-                mydatahandlerrr = transform.root.GetComponentInChildren<DataHandler>();
+                mydata = transform.root.GetComponentInChildren<DataHandler>();
             }
             //null checK our mainRb
-            if (mydatahandlerrr == null || mydatahandlerrr.mainRig == null)
+            if (mydata == null || mydata.mainRig == null)
             {
                 return;
             }
@@ -557,28 +557,28 @@ namespace TraversalJump
             }
             Unit user = transform.root.GetComponentInChildren<Unit>();
             //grab whatever unit is subject to switcheroo
-            Unit targett = torsoofenemy.transform.root.GetComponentInChildren<Unit>();
+            Unit target = torsoofenemy.transform.root.GetComponentInChildren<Unit>();
             //bail if anythings null, the same unit or dead
-            if (user == null || targett == null || user == targett || user.data == null || targett.data == null || user.data.Dead || targett.data.Dead || user.data.mainRig == null || targett.data.mainRig == null)
+            if (user == null || target == null || user == target || user.data == null || target.data == null || user.data.Dead || target.data.Dead || user.data.mainRig == null || target.data.mainRig == null)
             {
                 return;
             }
             //difference between the two main rigs
-            Vector3 deltaaa = targett.data.mainRig.position - user.data.mainRig.position;
+            Vector3 delta = target.data.mainRig.position - user.data.mainRig.position;
             // Moving us by +delta and the target by -delta exchanges the two main rig positions
             // exactly. The other rigs keep their offsets from their own main rig. With main rigs
             // at (0,0,0) and (10,0,3), we end at (10,0,3) and they end at (0,0,0).
-            moveunitttt(user, deltaaa);
-            moveunitttt(targett, -deltaaa);
+            moveunit(user, delta);
+            moveunit(target, -delta);
             // Physics queries otherwise still see both units at their old positions until the next
             // step.
             Physics.SyncTransforms();
         }
 
         //moves every rig of a unit by the offset
-        private static void moveunitttt(Unit theunitttt, Vector3 deltaaa)
+        private static void moveunit(Unit unit, Vector3 delta)
         {
-            RigidbodyHolder holder = theunitttt.GetComponentInChildren<RigidbodyHolder>();
+            RigidbodyHolder holder = unit.GetComponentInChildren<RigidbodyHolder>();
             //literally if we dont have a list of all the rigs we dont act
             if (holder == null || holder.AllRigs == null)
             {
@@ -588,7 +588,7 @@ namespace TraversalJump
             {
                 if (rig != null)
                 {
-                    rig.position += deltaaa;
+                    rig.position += delta;
                 }
             }
         }
@@ -610,22 +610,22 @@ namespace TraversalJump
         private void recheck()
         {
             //checks if a unit exists in root of what the abilites are on
-            bool petsoldiertappedin = transform.root.GetComponent<Unit>() != null;
+            bool onunit = transform.root.GetComponent<Unit>() != null;
             thegenerics move = GetComponent<thegenerics>();
-            ConditionalEvent wasridnow = GetComponent<ConditionalEvent>();
-            abilitybase baseee = GetComponent<abilitybase>();
+            ConditionalEvent conditionalevent = GetComponent<ConditionalEvent>();
+            abilitybase ability = GetComponent<abilitybase>();
             //turn on or off based on unit existence
             if (move != null)
             {
-                move.enabled = petsoldiertappedin;
+                move.enabled = onunit;
             }
-            if (wasridnow != null)
+            if (conditionalevent != null)
             {
-                wasridnow.enabled = petsoldiertappedin;
+                conditionalevent.enabled = onunit;
             }
-            if (baseee != null)
+            if (ability != null)
             {
-                baseee.enabled = petsoldiertappedin;
+                ability.enabled = onunit;
             }
         }
     }
@@ -633,28 +633,28 @@ namespace TraversalJump
     //stabbing arms that grab and hold targets
     public class reaperwingsstaball : MonoBehaviour
     {
-        public string swingsfxnaem;
-        public string hitsfxnaem;
-        public AnimationCurve reachcurvee;
-        public AnimationCurve backtoholdcurv;
-        public AnimationCurve backtoholdfolcurv;
-        public AnimationCurve curvofthrow;
-        public Renderer[] armrendrz;
-        private Transform tgttransfrm;
-        private List<AttackArm> allthestabarms = new List<AttackArm>();
-        private float followrigamt;
-        private Unit mydudee;
+        public string swingsfxname;
+        public string hitsfxname;
+        public AnimationCurve reachcurve;
+        public AnimationCurve backtoholdcurve;
+        public AnimationCurve backtoholdfollowcurve;
+        public AnimationCurve throwcurve;
+        public Renderer[] armrenderers;
+        private Transform followtransform;
+        private List<AttackArm> stabarms = new List<AttackArm>();
+        private float followrigamount;
+        private Unit myunit;
 
-        private float stabtimerr;
-        private float[] snapspedd;
+        private float stabtimer;
+        private float[] snapspeed;
 
         private void Start()
         {
             // Every child needs a "Target" and a "RestPos" child. If one is missing, Find returns
             // null and reading .gameObject throws.
-            for (int i = 0; i < base.transform.childCount; i++)
+            for (int i = 0; i < transform.childCount; i++)
             {
-                allthestabarms.Add(new AttackArm
+                stabarms.Add(new AttackArm
                 {
                     targetObj = transform.GetChild(i).Find("Target").gameObject,
                     restPosObj = transform.GetChild(i).Find("RestPos").gameObject,
@@ -664,18 +664,18 @@ namespace TraversalJump
                 });
             }
             //each arm snaps at its own speed
-            snapspedd = new float[allthestabarms.Count];
-            mydudee = transform.root.GetComponent<Unit>();
-            if (armrendrz != null && mydudee != null)
+            snapspeed = new float[stabarms.Count];
+            myunit = transform.root.GetComponent<Unit>();
+            if (armrenderers != null && myunit != null)
             {
-                mydudee.AddRenderersToShowHide(armrendrz);
+                myunit.AddRenderersToShowHide(armrenderers);
             }
             //no unit, nothing to follow
-            if (mydudee == null)
+            if (myunit == null)
             {
                 return;
             }
-            tgttransfrm = mydudee.data.mainRig.transform;
+            followtransform = myunit.data.mainRig.transform;
             //so it doesnt move with the creature later
             transform.SetParent(null);
         }
@@ -684,62 +684,62 @@ namespace TraversalJump
         {
             // Being unparented, this object is not destroyed along with the unit, so it removes
             // itself once the followed rig is gone or the unit is dead.
-            if (tgttransfrm == null || mydudee.data.Dead)
+            if (followtransform == null || myunit.data.Dead)
             {
                 Destroy(gameObject);
                 return;
             }
             //position locks onto the target while rotation follows smoothly
-            transform.SetPositionAndRotation(tgttransfrm.position, Quaternion.Lerp(transform.rotation, tgttransfrm.rotation, Time.deltaTime * 2.5f));
-            stabtimerr += Time.deltaTime;
-            for (int i = 0; i < allthestabarms.Count; i++)
+            transform.SetPositionAndRotation(followtransform.position, Quaternion.Lerp(transform.rotation, followtransform.rotation, Time.deltaTime * 2.5f));
+            stabtimer += Time.deltaTime;
+            for (int i = 0; i < stabarms.Count; i++)
             {
-                AttackArm onestabarm = allthestabarms[i];
+                AttackArm onestabarm = stabarms[i];
                 onestabarm.counter += Time.deltaTime;
                 // Computed from last frame's values before either branch overwrites them.
                 Vector3 vector = Vector3.Lerp(onestabarm.smoothTargetPos, onestabarm.targetPos, Time.deltaTime * 10f);
                 if (onestabarm.armState == AttackArm.ArmState.resting)
                 {
-                    onestabarm.targetPos = Vector3.Lerp(onestabarm.targetPos, onestabarm.restPosObj.transform.position + this.wigglewobbl(onestabarm.lerpSpeed) * 2f, Time.deltaTime * 3f * onestabarm.lerpSpeed);
+                    onestabarm.targetPos = Vector3.Lerp(onestabarm.targetPos, onestabarm.restPosObj.transform.position + wigglewobble(onestabarm.lerpSpeed) * 2f, Time.deltaTime * 3f * onestabarm.lerpSpeed);
                     onestabarm.smoothTargetPos = vector;
-                    snapspedd[i] = 0f;
+                    snapspeed[i] = 0f;
                 }
                 else
                 {
-                    snapspedd[i] += Time.deltaTime;
-                    // snapspedd grows by the frame time, so the Lerp factor reaches 1 after about
+                    snapspeed[i] += Time.deltaTime;
+                    // snapspeed grows by the frame time, so the Lerp factor reaches 1 after about
                     // one second. From then on the smoothed position equals the target position.
-                    onestabarm.smoothTargetPos = Vector3.Lerp(vector, onestabarm.targetPos, snapspedd[i]);
+                    onestabarm.smoothTargetPos = Vector3.Lerp(vector, onestabarm.targetPos, snapspeed[i]);
                 }
                 //follow the held unit if there is one
                 if (onestabarm.heldUnit != null)
                 {
-                    // followrigamt 0 keeps the arm on its smoothed target and 1 snaps it onto the
-                    // held unit's rig. It is driven by backtoholdfolcurv during the return.
-                    onestabarm.targetObj.transform.position = Vector3.Lerp(onestabarm.smoothTargetPos, onestabarm.heldUnit.data.mainRig.position, followrigamt);
+                    // followrigamount 0 keeps the arm on its smoothed target and 1 snaps it onto the
+                    // held unit's rig. It is driven by backtoholdfollowcurve during the return.
+                    onestabarm.targetObj.transform.position = Vector3.Lerp(onestabarm.smoothTargetPos, onestabarm.heldUnit.data.mainRig.position, followrigamount);
                 }
                 else
                 {
                     onestabarm.targetObj.transform.position = onestabarm.smoothTargetPos;
                 }
             }
-            if (allthestabarms.Count > 0)
+            if (stabarms.Count > 0)
             {
                 //stab one arm randomly
-                triestabbin(allthestabarms[UnityEngine.Random.Range(0, allthestabarms.Count)]);
+                trystab(stabarms[UnityEngine.Random.Range(0, stabarms.Count)]);
             }
         }
 
         private void FixedUpdate()
         {
-            for (int i = 0; i < allthestabarms.Count; i++)
+            for (int i = 0; i < stabarms.Count; i++)
             {
-                holdnkillem(allthestabarms[i]);
+                holdandkill(stabarms[i]);
             }
         }
 
         //kills the held unit and keeps it at the arm
-        private void holdnkillem(AttackArm onestabarm)
+        private void holdandkill(AttackArm onestabarm)
         {
             if (onestabarm.heldUnit == null || onestabarm.heldUnit.data.mainRig == null)
             {
@@ -773,64 +773,64 @@ namespace TraversalJump
             onestabarm.heldUnit.data.sinceGrounded = 0f;
         }
 
-        private void triestabbin(AttackArm onestabarm)
+        private void trystab(AttackArm onestabarm)
         {
             // An arm stabs only when all of these hold: 0.7 s have passed since any stab, 10 s
             // have passed on this arm's own counter, it is not already stabbing, there is a
             // target, and that target is within 5 units.
-            if (stabtimerr < 0.7f || onestabarm.counter < 10f || onestabarm.armState == AttackArm.ArmState.stabbing || !(bool)mydudee.data.targetData || mydudee.data.distanceToTarget > 5f)
+            if (stabtimer < 0.7f || onestabarm.counter < 10f || onestabarm.armState == AttackArm.ArmState.stabbing || !myunit.data.targetData || myunit.data.distanceToTarget > 5f)
             {
                 return;
             }
             //one stab per method call
-            stabtimerr = 0f;
+            stabtimer = 0f;
             onestabarm.counter = 0f;
             //stab stab
-            base.StartCoroutine(stabbaroo(onestabarm, mydudee.data.targetData.unit));
+            StartCoroutine(stab(onestabarm, myunit.data.targetData.unit));
         }
 
-        private System.Collections.IEnumerator stabbaroo(AttackArm onestabarm, Unit thepoorguy)
+        private IEnumerator stab(AttackArm onestabarm, Unit thepoorguy)
         {
             onestabarm.armState = AttackArm.ArmState.stabbing;
             //basically just a stopwatch
-            float elapsdd = 0f;
-            float lenthh = AnimationCurveFunctions.GetAnimLength(reachcurvee);
-            if (swingsfxnaem != "")
+            float elapsed = 0f;
+            float length = AnimationCurveFunctions.GetAnimLength(reachcurve);
+            if (swingsfxname != "")
             {
-                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(swingsfxnaem, 1f, base.transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
+                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(swingsfxname, 1f, transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
             }
 
             //reach out to the target along the curve, abort if it no longer exists
-            while (elapsdd < lenthh && thepoorguy && thepoorguy.data.mainRig)
+            while (elapsed < length && thepoorguy && thepoorguy.data.mainRig)
             {
                 // A curve value of 0 puts the arm at its rest position and 1 puts it on the
                 // target's main rig. At 0.5 it sits halfway between them.
-                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * reachcurvee.Evaluate(elapsdd);
-                elapsdd += Time.deltaTime;
+                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * reachcurve.Evaluate(elapsed);
+                elapsed += Time.deltaTime;
                 yield return null;
             }
 
             //stopwatch logic setting up
-            elapsdd = 0f;
-            lenthh = AnimationCurveFunctions.GetAnimLength(backtoholdcurv);
+            elapsed = 0f;
+            length = AnimationCurveFunctions.GetAnimLength(backtoholdcurve);
             // The held unit is set even if the reach loop stopped early because the target
-            // vanished. holdnkillem ignores a null or destroyed unit.
+            // vanished. holdandkill ignores a null or destroyed unit.
             onestabarm.heldUnit = thepoorguy;
             onestabarm.counter = 0f;
 
-            if (thepoorguy && hitsfxnaem != "")
+            if (thepoorguy && hitsfxname != "")
             {
-                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(hitsfxnaem, 1f, base.transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
+                ServiceLocator.GetService<SoundPlayer>().PlaySoundEffect(hitsfxname, 1f, transform.position, SoundEffectVariations.MaterialType.none, null, 1f);
             }
 
             //same gig except going back to hold
-            while (elapsdd < lenthh && thepoorguy && thepoorguy.data.mainRig)
+            while (elapsed < length && thepoorguy && thepoorguy.data.mainRig)
             {
-                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * backtoholdcurv.Evaluate(elapsdd);
-                elapsdd += Time.deltaTime;
+                onestabarm.targetPos = onestabarm.restPosObj.transform.position + (thepoorguy.data.mainRig.position - onestabarm.restPosObj.transform.position) * backtoholdcurve.Evaluate(elapsed);
+                elapsed += Time.deltaTime;
                 // Evaluated after the time step, so the follow amount runs one frame ahead of the
                 // reach curve.
-                followrigamt = backtoholdfolcurv.Evaluate(elapsdd);
+                followrigamount = backtoholdfollowcurve.Evaluate(elapsed);
                 yield return null;
             }
 
@@ -840,13 +840,13 @@ namespace TraversalJump
         }
 
         //perlin noise wobble around the rest position
-        private Vector3 wigglewobbl(float wobblspeed)
+        private Vector3 wigglewobble(float wobblespeed)
         {
-            wobblspeed *= 0.2f;
+            wobblespeed *= 0.2f;
             Vector3 vector = new Vector3(0f, 0f, 0f);
-            vector.x += Mathf.PerlinNoise(Time.time * wobblspeed, 0f);
-            vector.y += Mathf.PerlinNoise(Time.time * wobblspeed, Time.time * wobblspeed);
-            vector.z += Mathf.PerlinNoise(0f, Time.time * wobblspeed);
+            vector.x += Mathf.PerlinNoise(Time.time * wobblespeed, 0f);
+            vector.y += Mathf.PerlinNoise(Time.time * wobblespeed, Time.time * wobblespeed);
+            vector.z += Mathf.PerlinNoise(0f, Time.time * wobblespeed);
             // Perlin noise returns roughly 0 to 1, so subtracting 0.5 centres each axis near zero.
             // With the caller's doubling, the wobble is about ±1 unit around the rest position.
             vector.x -= 0.5f;

@@ -151,13 +151,13 @@ value = "Mobility Abilities"
 			characteritem.Entity.GUID = new DatabaseID(738201400, 738201466);
 			foreach (ReaperWings wings in copy.GetComponentsInChildren<ReaperWings>(true)) {
 				reaperwingsstaball staball = wings.gameObject.AddComponent<reaperwingsstaball>();
-				staball.swingsfxnaem = wings.swingRef;
-				staball.hitsfxnaem = wings.hitRef;
-				staball.reachcurvee = wings.reachCurve;
-				staball.backtoholdcurv = wings.goBackToHoldCurve;
-				staball.backtoholdfolcurv = wings.goBackToHoldCurveFollowMainRigAmount;
-				staball.curvofthrow = wings.throwCurve;
-				staball.armrendrz = getprivatefield<Renderer[]>(wings, "armRenderers");
+				staball.swingsfxname = wings.swingRef;
+				staball.hitsfxname = wings.hitRef;
+				staball.reachcurve = wings.reachCurve;
+				staball.backtoholdcurve = wings.goBackToHoldCurve;
+				staball.backtoholdfollowcurve = wings.goBackToHoldCurveFollowMainRigAmount;
+				staball.throwcurve = wings.throwCurve;
+				staball.armrenderers = getprivatefield<Renderer[]>(wings, "armRenderers");
 				// The curves, sound refs and arm renderers must be copied before this call,
 				// because the ReaperWings component is removed at once and only reaperwingsstaball
 				// is left on the copy.
