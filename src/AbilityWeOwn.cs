@@ -401,22 +401,21 @@ namespace TraversalJump
         //looks up the projectile by name in the content database
         private GameObject findprojectile(string namepart)
         {
-            foreach (GameObject single in DM.ContentDatabase.Instance().LandfallContentDatabase.GetProjectiles())
+            foreach (GameObject projectile in DM.ContentDatabase.Instance().LandfallContentDatabase.GetProjectiles())
             {
                 //null check
-                if (single == null)
+                if (projectile == null)
                 {
                     continue;
                 }
                 //use the display name of the entity if there is one, otherwise the object name
-                ProjectileEntity entity = single.GetComponent<ProjectileEntity>();
-                // The display name is used only when the entity is set, otherwise the object name.
-                string shownname = entity != null && entity.Entity != null ? entity.DisplayName : single.name;
+                ProjectileEntity entity = projectile.GetComponent<ProjectileEntity>();
+                string shownname = entity != null && entity.Entity != null ? entity.DisplayName : projectile.name;
                 // Case-insensitive substring match. The first projectile in database order whose
                 // name contains the text wins.
                 if (!string.IsNullOrEmpty(shownname) && shownname.ToLowerInvariant().Contains(namepart.ToLowerInvariant()))
                 {
-                    return single;
+                    return projectile;
                 }
             }
             return null;
